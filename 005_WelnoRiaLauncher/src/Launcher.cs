@@ -594,7 +594,8 @@ namespace WelnoRia.Launcher
 			try 
 			{
 				File.Copy(strExePath, strCopyPath ,true);
-				//アクセス権限状態に（誰でも可能に）
+				//アクセス権限状態に（誰でも可能に）Windows以外（Mono）はACL非対応のため設定しない
+				if (Environment.OSVersion.Platform == PlatformID.Win32NT) {
 				FileSystemAccessRule ufsar = new FileSystemAccessRule(new NTAccount("Users"),
 				                           FileSystemRights.FullControl, AccessControlType.Allow);
     			//現在のファイルのセキュリティ情報を取得する
@@ -603,6 +604,7 @@ namespace WelnoRia.Launcher
     			fs.AddAccessRule(ufsar);
     			//ファイルにセキュリティ情報を設定する
     			File.SetAccessControl(strCopyPath, fs);
+				}
 			} catch (System.IO.IOException) {
 				throw new Exception("'"+ strCopyPath + "'");
 			}

@@ -1,0 +1,185 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using WelnoRia.Stubs;
+using Xunit;
+
+namespace WelnoRia.Tests
+{
+    /// <summary>Jobs L1-L3: Launcher.Execute against the stand-in server (port 18080).</summary>
+    public class LauncherTests : IDisposable
+    {
+        private const int Port = 18080;
+        private static readonly string LaunchDir =
+            Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/SAU/Launcher/";
+        private static readonly string ElnenoArgs = LauncherHarness.BinDir + "ELNENO.args";
+        private static readonly string NaviArgs = LauncherHarness.BinDir + "Launcher_sv.args";
+        private readonly string _dataDir = Path.Combine(Path.GetTempPath(), "coud" + Guid.NewGuid().ToString("N"));
+        private readonly string _fakeElneno;
+        private readonly CoudServer _server;
+
+        public LauncherTests()
+        {
+            Directory.CreateDirectory(_dataDir);
+            if (Directory.Exists(LaunchDir)) Directory.Delete(LaunchDir, true);
+            File.Delete(ElnenoArgs);
+            File.Delete(NaviArgs);
+            // Until ELNENO.exe is built, the Launcher_sv stand-in takes its place to show how it is started.
+            string elneno = LauncherHarness.BinDir + "ELNENO.exe";
+            if (!File.Exists(elneno))
+            {
+                File.Copy(LauncherHarness.BinDir + "Launcher_sv.exe", elneno);
+                _fakeElneno = elneno;
+            }
+            _server = new CoudServer(Port, _dataDir);
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            _server.Stop();
+            if (_fakeElneno != null) File.Delete(_fakeElneno);
+            Directory.Delete(_dataDir, true);
+        }
+
+        private void ServeVersion(string internalVersion, string menteU, string messageU, DateTime modified)
+        {
+            string path = Path.Combine(_dataDir, "WelnoRiaVersion.xml");
+            File.WriteAllText(path,
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><sauVersion>" +
+                "<versionInfo external=\"" + internalVersion + "x\" internal=\"" + internalVersion + "\" downloadURL=\"http://127.0.0.1/dl\" />" +
+                "<maintenance><targeU><mente>" + menteU + "</mente><kokuchi>false</kokuchi><message>" + messageU + "</message></targeU>" +
+                "<targeN><mente>false</mente><kokuchi>true</kokuchi><message>navi notice</message></targeN></maintenance></sauVersion>");
+            File.SetLastWriteTimeUtc(path, modified);
+        }
+
+        private static string[] Run(string arg, out string error, DialogResult answer = DialogResult.OK)
+        {
+            return LauncherHarness.Create().Execute(arg == null ? new string[0] : new[] { arg }, answer, out error);
+        }
+
+        private static string WaitForFile(string path, int tries = 200)
+        {
+            for (int i = 0; i < tries && !File.Exists(path); i++) Thread.Sleep(50);
+            Thread.Sleep(100);
+            return File.Exists(path) ? File.ReadAllText(path) : null;
+        }
+
+        [Fact]
+        public void L1_FirstRunFetchesSavesAndStartsUpdateMaster()
+        {
+            DateTime modified = new DateTime(2026, 11, 1, 9, 30, 0, DateTimeKind.Utc);
+            ServeVersion("0100", "false", "", modified);
+
+            string error;
+            string[] dialogs = Run("-U", out error);
+
+            Assert.True(error == null, error);
+            Assert.Empty(dialogs);
+            Assert.Contains("internal=\"0100\"", File.ReadAllText(LaunchDir + "VersionInfo.xml"));
+            string saved = File.ReadAllText(LaunchDir + "LauncherSettings.xml");
+            Assert.Equal(modified, DateTime.Parse(System.Text.RegularExpressions.Regex.Match(saved, "time=\"([^\"]*)\"").Groups[1].Value).ToUniversalTime());
+            Assert.Contains("ELNENO.exe started with: ivan-fpg", WaitForFile(ElnenoArgs));
+        }
+
+        [Fact]
+        public void L1_UnchangedFileGets304AndUsesTheSavedMaintenancePart()
+        {
+            ServeVersion("0100", "false", "", DateTime.UtcNow.AddDays(-1));
+            string error;
+            Run("-U", out error);
+            Assert.Null(error);
+            Assert.NotNull(WaitForFile(ElnenoArgs));
+            File.Delete(ElnenoArgs);
+            // The saved file now says maintenance: only a 304 answer makes the Launcher read it.
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.Load(LaunchDir + "VersionInfo.xml");
+            doc.SelectSingleNode("/sauVersion/maintenance/targeU/mente").InnerText = "true";
+            doc.SelectSingleNode("/sauVersion/maintenance/targeU/message").InnerText = "saved mente";
+            doc.Save(LaunchDir + "VersionInfo.xml");
+
+            string[] dialogs = Run("-U", out error);
+
+            Assert.Null(error);
+            Assert.Equal(new[] { "saved mente" }, dialogs);
+            Assert.Null(WaitForFile(ElnenoArgs, 40));
+        }
+
+        [Fact]
+        public void L1_NewerVersionAsksToOpenTheDownloadPageInsteadOfStarting()
+        {
+            ServeVersion("0200", "false", "", DateTime.UtcNow.AddMinutes(-5));
+            string error;
+            string[] dialogs = Run("-U", out error, DialogResult.Cancel);
+
+            Assert.Null(error);
+            Assert.Single(dialogs);
+            Assert.StartsWith("新しいバージョン(0200x)が存在します。", dialogs[0]);
+            Assert.Null(WaitForFile(ElnenoArgs, 40));
+        }
+
+        [Fact]
+        public void L1_MaintenanceShowsItsMessageAndStops()
+        {
+            ServeVersion("0100", "true", "メンテナンス中です", DateTime.UtcNow.AddMinutes(-5));
+            string error;
+            string[] dialogs = Run("-U", out error);
+
+            Assert.Null(error);
+            Assert.Equal(new[] { "メンテナンス中です" }, dialogs);
+            Assert.Null(WaitForFile(ElnenoArgs, 40));
+        }
+
+        [Fact]
+        public void L1_TimeoutIsRetriedThenShownWithItsCode()
+        {
+            ServeVersion("0100", "false", "", DateTime.UtcNow.AddMinutes(-5));
+            _server.Stop();
+            // A server that takes the connection and never answers.
+            TcpListener silent = new TcpListener(IPAddress.Loopback, Port);
+            silent.Start();
+            Thread acceptor = new Thread(() => { try { while (true) silent.AcceptTcpClient(); } catch (Exception) { } }) { IsBackground = true };
+            acceptor.Start();
+            try
+            {
+                string error;
+                DateTime start = DateTime.UtcNow;
+                string[] dialogs = Run("-U", out error);
+
+                Assert.Null(error);
+                Assert.Single(dialogs);
+                Assert.EndsWith("詳細コード：L03001", dialogs[0]);
+                // the first try and RetryCount (2) retries, each waiting out the 1 s timeout
+                Assert.True(DateTime.UtcNow - start >= TimeSpan.FromSeconds(3));
+                Assert.Null(WaitForFile(ElnenoArgs, 40));
+            }
+            finally { silent.Stop(); }
+        }
+
+        [Fact]
+        public void L2_NaviMasterStartsLauncherSv()
+        {
+            ServeVersion("0100", "false", "", DateTime.UtcNow.AddMinutes(-5));
+            string error;
+            string[] dialogs = Run("-N", out error);
+
+            Assert.Null(error);
+            Assert.Equal(new[] { "navi notice" }, dialogs);
+            Assert.Contains("Launcher_sv.exe started with:", WaitForFile(NaviArgs));
+        }
+
+        [Fact]
+        public void L3_NoOrUnknownArgumentExitsSilently()
+        {
+            string error;
+            Assert.Empty(Run(null, out error));
+            Assert.Null(error);
+            Assert.Empty(Run("-X", out error));
+            Assert.Null(error);
+            Assert.False(Directory.Exists(LaunchDir));
+        }
+    }
+}

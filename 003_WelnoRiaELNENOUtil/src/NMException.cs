@@ -18,7 +18,25 @@ namespace WelnoRia.ELNENO.Util
 			SDWRITEERROR = 3,
 			WRITELIMIT = 4,
             SRVRETRY = 5,
-            OTHER = 32767
+            // 比較される種別（投げる側と同じ値）
+            FOLACCE = 6,                    // フォルダにアクセス（書込み）できない
+            DETECT_COLLISION_SVGFOLDER = 7, // SDの登録情報がバックアップフォルダと衝突
+            DLMGR = 8,                      // ダウンロード管理サーバのエラー
+            OTHER = 32767,
+            // 呼出し元で使われている別名
+            NO_MEMORY = MEMORYEXCEPTION, ERR_FAIL_ALLOCATE = MEMORYEXCEPTION, MEMORYOVER = MEMORYEXCEPTION,
+            ADMIN_NMTOOL_USER_SYSTEM_LIMITOVER_ERR = MEMORYEXCEPTION, ERRKIND_MEMORY = MEMORYEXCEPTION,
+            SYSTEM = MEMORYEXCEPTION, SYSTEMERROR = MEMORYEXCEPTION, QUIT = MEMORYEXCEPTION, SYS = MEMORYEXCEPTION,
+            NO_IO = IOEXCEPTION, ERR_FILEIO = IOEXCEPTION, IOERR = IOEXCEPTION, FILE_READ_ERR = IOEXCEPTION,
+            NM_ERR_NG_FILE_NOT_FOUND = IOEXCEPTION, ERRKIND_FILE = IOEXCEPTION, CANCEL = IOEXCEPTION, ABORT = IOEXCEPTION,
+            ERRKIND_SRV_NET = SRVRETRY, STATUS_QUIT = SRVRETRY, WEB = SRVRETRY, OPERATIONERROR = SRVRETRY,
+            SDR_ERRORMSG = SRVRETRY, CONNECTION = SRVRETRY,
+            FREE_SPACE = FOLACCE, DIALOG = FOLACCE, ADMIN_NMTOOL_USER_SYSTEM_ADDDIR_ERR = FOLACCE, SETTING = FOLACCE,
+            ECO_INFO = FOLACCE,
+            APPERR = DETECT_COLLISION_SVGFOLDER,
+            MASTERERROR = DLMGR,
+            INTERNAL = OTHER, ERRKIND_NONE = OTHER, ERRKIND_SRV_OTHER = OTHER, STOP = OTHER, NONE = OTHER,
+            ERROR_OTHER = OTHER, UNEXPECTED = OTHER, ADMIN_NMTOOL_USER_SYSTEM_ERR = OTHER,
 		};
 
         /// <summary>
@@ -45,6 +63,12 @@ namespace WelnoRia.ELNENO.Util
         /// Every constructor except the one taking sErr passes an empty Message, so the code and
         /// kind carry the detail.
         /// </summary>
+        public NMException(string sCode)
+            : base(string.Empty)
+        {
+            ErrCode = sCode;
+        }
+
         public NMException(Exception innerException)
             : base(string.Empty, innerException)
         {

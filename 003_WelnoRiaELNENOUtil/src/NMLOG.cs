@@ -27,6 +27,16 @@ namespace WelnoRia.ELNENO.Util
             WARN,
             ERROR,  
             FATAL   ,
+            // 呼出し元で使われている別名
+            LOGTYPE_ERROR = ERROR, _ERROR = ERROR, error = ERROR, Error = ERROR, ERR = ERROR, LERROR = ERROR,
+            LOG_ERROR = ERROR, CRITICAL = ERROR, SYSTEM = ERROR, ANY = ERROR,
+            WARNING = WARN,
+            INF = INFO, LOG_INFO = INFO, INFORM = INFO, Info = INFO, I = INFO, NORMAL = INFO, Normal = INFO,
+            normal = INFO, NOMAL = INFO, STANDARD = INFO, APP_LOG = INFO, APP = INFO, APICALL = INFO, FE = INFO,
+            LOGTYPE_TRACE = INFO, _LOW = INFO,
+            LOG_DBG = DEBUG, LOGTYPE_DEBUG = DEBUG, LOG_DEBUG = DEBUG, DEBUG_S = DEBUG, DEBUG_E = DEBUG,
+            TRACE = DEBUG, TRA_IN = DEBUG, INNER_CALL = DEBUG, METHOD_INTO = DEBUG, PARA1 = DEBUG, all = DEBUG,
+            LFINE = DEBUG, DUMP = DEBUG, NONE = DEBUG, NON = DEBUG, _NOLOG = DEBUG,
         }
         public enum FUNCTYPE : short
         {
@@ -38,6 +48,15 @@ namespace WelnoRia.ELNENO.Util
             INS,
             LNC,
             OTHER,
+            // 呼出し元で使われている別名
+            SRV = SVR, COMNISRV = SVR, FUNCTYPE_SRV_IF = SVR, SERVER = SVR, ELNENO = SVR, MAP = SVR, UPDATE = SVR,
+            TS = UTL, NM_IF = UTL, COM_COM = UTL, UTIL = UTL, LOBC = UTL,
+            CONNECT = CTL, FUNC_ONLY = CTL, FUNCTION = CTL, COMMON = CTL, none = CTL, NOMAL = CTL, F_NOUSE = CTL,
+            NONE = CTL,
+            Operation = UOP, OPERATION = UOP, UIOPE = UOP, CLICK = UOP, EVENT = UOP, FM_C = UOP, STOP = UOP,
+            Screen = UOP,
+            MUI = UI, PROC = UI, DISP = UI, GUI = UI, FM_O = UI, TRACKING = UI, Function = UI, ELNENO_UI = UI,
+            CHANGE_UP = UI, DIALOG = UI, START = UI,
         }
         private static log4net.ILog _logger;
 

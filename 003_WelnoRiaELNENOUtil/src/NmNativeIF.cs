@@ -38,10 +38,10 @@ namespace WelnoRia.ELNENO.Util
 		/// </summary>
 		private const int	MAP_SD_CHECK_OFFSET		= 2;		// Sector番号
 		/// <summary>
-		/// The 10-byte check field at the start of sector 2.
+		/// The 11-byte check field ("DRAMERIO ID") at the start of sector 2.
 		/// </summary>
 		private const int	MAP_SD_CHECK_STARTINDEX	= 0;		// 開始位置
-		private const int	MAP_SD_CHECK_SIZE		= 10;		// サイズ
+		private const int	MAP_SD_CHECK_SIZE		= 11;		// サイズ
 		/// <summary>
 		/// Within the DRAMERIOID sector, bytes 16..27 hold an 8-byte model field followed by a
 		/// 4-byte serial field.
@@ -469,7 +469,7 @@ namespace WelnoRia.ELNENO.Util
 					MAP_SD_CHECK_STARTINDEX.ToString(),
 					MAP_SD_CHECK_SIZE.ToString());
 
-				// Reads 10 bytes from the start of sector 2, separate from the DRAMERIOID sector
+				// Reads 11 bytes from the start of sector 2, separate from the DRAMERIOID sector
 				// read by GetMapSDIdInfo.
 				byte[] byInfo = new byte[MAP_SD_CHECK_SIZE];
 

@@ -64,10 +64,13 @@ namespace WelnoRia.ELNENO.Util
 
                 // A new PowerStatus is read on every call, so the answer follows plugging and
                 // unplugging while the tool runs.
-                PowerStatus powerStatus = SystemInformation.PowerStatus;
+                PowerLineStatus lineStatus;
+                // 電源状態を取得できない環境（Mono）ではAC電源とみなす
+                try { lineStatus = SystemInformation.PowerStatus.PowerLineStatus; }
+                catch (NotImplementedException) { lineStatus = PowerLineStatus.Online; }
 
                 // 0:AC電源以外, 1:AC電源
-                if (PowerLineStatus.Offline == powerStatus.PowerLineStatus)
+                if (PowerLineStatus.Offline == lineStatus)
                 {
                     // Only Offline counts as battery. Online and Unknown both report false, so a
                     // PC that cannot tell is treated as mains-powered.

@@ -477,40 +477,8 @@ namespace WelnoRia.ELNENO.Util
                         zioreader = ent.OpenReader();
                         textreader = new System.IO.StreamReader(zioreader, System.Text.Encoding.GetEncoding("UTF-8"));
 
-                        // 最後の行に達したら抜ける
-                        while (0 <= textreader.Peek())
-                        {
-                            // 取得
-                            string strBuff = textreader.ReadLine();
-
-                            // データチェック
-                            if ((0 <= strBuff.IndexOf(STR_TOTAL_DB_SIZE)) &&
-                                (!isExistTotalDbSize))
-                            {
-                                // ulSize is a running sum over all three keys, so the value logged
-                                // after each key is the total so far, not that item's own size.
-                                ulSize = ulSize + GetItemSize(strBuff);
-                                isExistTotalDbSize = true;
-                                NMLOG.WriteLog(NMLOG.LOGTYPE.NORMAL, NMLOG.FUNCTYPE.UTIL,
-                                    "STR_TOTAL_DB_SIZE:{0}", ulSize.ToString());
-                            }
-                            if ((0 <= strBuff.IndexOf(STR_TOTAL_E_SIZE)) &&
-                                (!isExistTotalESize))
-                            {
-                                ulSize = ulSize + GetItemSize(strBuff);
-                                isExistTotalESize = true;
-                                NMLOG.WriteLog(NMLOG.LOGTYPE.NORMAL, NMLOG.FUNCTYPE.UTIL,
-                                    "STR_TOTAL_E_SIZE:{0}", ulSize.ToString());
-                            }
-                            if ((0 <= strBuff.IndexOf(STR_TOTAL_EXT_SIZE)) &&
-                                (!isExistTotalExtSize))
-                            {
-                                ulSize = ulSize + GetItemSize(strBuff);
-                                isExistTotalExtSize = true;
-                                NMLOG.WriteLog(NMLOG.LOGTYPE.NORMAL, NMLOG.FUNCTYPE.UTIL,
-                                    "STR_TOTAL_EXT_SIZE:{0}", ulSize.ToString());
-                            }
-                        }
+                        ulSize = ReadMapUnZipSize(textreader, ulSize, ref isExistTotalDbSize,
+                            ref isExistTotalESize, ref isExistTotalExtSize);
                         textreader.Close();
                     }
                 }
@@ -546,10 +514,55 @@ namespace WelnoRia.ELNENO.Util
 
 
         /// <summary>
+        /// outinf.iniの内容から展開サイズ（total_db_size、total_e_size、total_ext_size の合計）を加算する。
+        /// 既に取得済みの項目は加算しない。
+        /// </summary>
+        internal static ulong ReadMapUnZipSize(TextReader textreader, ulong ulSize, ref bool isExistTotalDbSize,
+            ref bool isExistTotalESize, ref bool isExistTotalExtSize)
+        {
+            // 最後の行に達したら抜ける
+            while (0 <= textreader.Peek())
+            {
+                // 取得
+                string strBuff = textreader.ReadLine();
+
+                // データチェック
+                if ((0 <= strBuff.IndexOf(STR_TOTAL_DB_SIZE)) &&
+                    (!isExistTotalDbSize))
+                {
+                    // ulSize is a running sum over all three keys, so the value logged
+                    // after each key is the total so far, not that item's own size.
+                    ulSize = ulSize + GetItemSize(strBuff);
+                    isExistTotalDbSize = true;
+                    NMLOG.WriteLog(NMLOG.LOGTYPE.NORMAL, NMLOG.FUNCTYPE.UTIL,
+                        "STR_TOTAL_DB_SIZE:{0}", ulSize.ToString());
+                }
+                if ((0 <= strBuff.IndexOf(STR_TOTAL_E_SIZE)) &&
+                    (!isExistTotalESize))
+                {
+                    ulSize = ulSize + GetItemSize(strBuff);
+                    isExistTotalESize = true;
+                    NMLOG.WriteLog(NMLOG.LOGTYPE.NORMAL, NMLOG.FUNCTYPE.UTIL,
+                        "STR_TOTAL_E_SIZE:{0}", ulSize.ToString());
+                }
+                if ((0 <= strBuff.IndexOf(STR_TOTAL_EXT_SIZE)) &&
+                    (!isExistTotalExtSize))
+                {
+                    ulSize = ulSize + GetItemSize(strBuff);
+                    isExistTotalExtSize = true;
+                    NMLOG.WriteLog(NMLOG.LOGTYPE.NORMAL, NMLOG.FUNCTYPE.UTIL,
+                        "STR_TOTAL_EXT_SIZE:{0}", ulSize.ToString());
+                }
+            }
+            return ulSize;
+        }
+
+
+        /// <summary>
         /// Returns 0 for a line without a well-formed "=value;" part. It throws NMException only
         /// when the value between the two characters is not a valid unsigned number.
         /// </summary>
-        private ulong GetItemSize(string strBuff)
+        private static ulong GetItemSize(string strBuff)
         {
             NMLOG.WriteLog(NMLOG.LOGTYPE.DEBUG, NMLOG.FUNCTYPE.UTIL,
                 STR_CLASSNAME + ":GetItemSize() call.");

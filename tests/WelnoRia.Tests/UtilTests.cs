@@ -48,9 +48,12 @@ namespace WelnoRia.Tests
             string outDir = Path.Combine(_dir, "out");
             Directory.CreateDirectory(outDir);
             NmZip nmZip = new NmZip(zipPath) { UnZipFolder = outDir };
+            int ends = 0;
+            nmZip.ExtractProgressEvent += (s, e) => { if (e.ProcType == NmZip.EXTRACT_PROCESS_TYPE.END) ends++; };
 
             Assert.Equal(3000UL + 15UL, nmZip.GetUnZipSize());
             nmZip.ExtractAll();
+            Assert.Equal(1, ends);
             Assert.Equal(3000, new FileInfo(Path.Combine(outDir, "地図", "データ.bin")).Length);
             Assert.Equal("プログラム", File.ReadAllText(Path.Combine(outDir, "更新.txt")));
         }

@@ -477,14 +477,14 @@ namespace WelnoRia.ELNENO.Ctl
                     switch(pkg.MapType)
                     {
                         case DownloadPackage.Map_type.ALL:
-                            if (!IsLicenceValid(LicenceInfo.Licence_ItemName.ALL_MAP_SYNC))
+                            if (!IsLicenceValid(LicenceInfo.Licence_ItemName.ALL))
                             {
                                 item.Licence = false;
                                 return;
                             }
                             break;
                         case DownloadPackage.Map_type.DIF:
-                            if (!IsLicenceValid(LicenceInfo.Licence_ItemName.DIFF_MAP_SYNC))
+                            if (!IsLicenceValid(LicenceInfo.Licence_ItemName.PART))
                             {
                                 item.Licence = false;
                                 return;
@@ -1770,7 +1770,7 @@ namespace WelnoRia.ELNENO.Ctl
                 {
                     foreach (LicenceInfo info in _licenceCollection)
                     {
-                        if ((info.ItemName() == LicenceInfo.Licence_ItemName.ALL_MAP_SYNC_CITY) && info.LicenceStatus())
+                        if ((info.ItemName() == LicenceInfo.Licence_ItemName.CITY) && info.LicenceStatus())
                         {
                             item.LicenceIdCity = info.LicenceId;
                             item.RemainingNumCity = info.RemainingNum();

@@ -7,8 +7,6 @@ using System.IO;
 using System.Web;
 
 using WelnoRia.ELNENO.Util;
-using WelnoRia.ELNENO.Domain;
-using WelnoRia.ELNENO.Domain.Manager;
 
 namespace WelnoRia.ELNENO.Srv
 {

@@ -1349,7 +1349,7 @@ namespace WelnoRia.ELNENO.UI
 
 
 
-            // Only the first licence of kind CityMapNotSetData whose status is true decides the
+            // Only the first licence of kind CITY whose status is true decides the
             // result, because both branches below end in break. With no such licence the result is
             // false.
             foreach(LicenceInfo license in NmuiCtlAcesr.CurrentSd.DownLoadMngInstance.LicenceListInstance)
@@ -1359,7 +1359,7 @@ namespace WelnoRia.ELNENO.UI
                 {
                     switch (license.ItemName())
                     {
-                        case LicenceInfo.Licence_ItemName.CityMapNotSetData:
+                        case LicenceInfo.Licence_ItemName.CITY:
                             if (license.LicenceStatus())
                             {
                                 blnCheck = true;

@@ -5,6 +5,7 @@
 // server offers and the package files it names (catalogue.xml:
 //   <catalogue>
 //     <program version="0200" joint="J2" file="prog.zip"><module name="10" version="102"/>...</program>
+//       (a program with map="<map id>" goes with that map: offered as program+map when both are newer)
 //     <map id="0020130101013000" ticket="T1" name="全国地図" size="1234" file="map.zip"/>
 //     <dlmgr slots="2" not_connect_interval="60">   (reservations each hour slot takes)
 //       <distribution dis_kind="1" not_from="2026/12/01 00" not_to=".." res_from=".." res_to=".."
@@ -191,34 +192,46 @@ namespace WelnoRia.Stubs
             XmlElement[] programs = Programs();
             XmlElement offer = programs.LastOrDefault(newer);
             XmlElement installed = programs.LastOrDefault(p => !newer(p));
+            string all = request.SelectSingleNode("map_ver/all") == null ? null : request.SelectSingleNode("map_ver/all").InnerText;
+            string diff = request.SelectSingleNode("map_ver/diff") == null ? "" : request.SelectSingleNode("map_ver/diff").InnerText;
+            List<XmlElement> maps = all == null ? new List<XmlElement>()
+                : Catalogue("/catalogue/map").Where(m => NewerMap(m.GetAttribute("id"), all, diff)).ToList();
+            XmlElement withMap = offer == null ? null : maps.FirstOrDefault(m => m.GetAttribute("id") == offer.GetAttribute("map"));
             Add(reply, "mode", "reply_info");
             Add(reply, "err_code", "00000000");
-            Add(reply, "prog_exist", offer == null ? "NO" : "YES");
-            if (offer != null)
+            Add(reply, "prog_exist", offer == null || withMap != null ? "NO" : "YES");
+            if (offer != null && withMap == null)
             {
                 XmlElement prog = Add(reply, "prog");
                 Add(Add(prog, "before"), "version", installed == null ? "0000" : installed.GetAttribute("version"));
                 Add(Add(prog, "after"), "version", offer.GetAttribute("version"));
                 Add(prog, "joint", offer.GetAttribute("joint"));
             }
-            string all = request.SelectSingleNode("map_ver/all") == null ? null : request.SelectSingleNode("map_ver/all").InnerText;
-            string diff = request.SelectSingleNode("map_ver/diff") == null ? "" : request.SelectSingleNode("map_ver/diff").InnerText;
-            XmlElement[] maps = all == null ? new XmlElement[0]
-                : Catalogue("/catalogue/map").Where(m => NewerMap(m.GetAttribute("id"), all, diff)).ToArray();
-            Add(reply, "map_exist", maps.Length == 0 ? "NO" : "YES");
-            if (maps.Length > 0)
+            maps.Remove(withMap);
+            Add(reply, "map_exist", maps.Count == 0 ? "NO" : "YES");
+            if (maps.Count > 0)
+                MapItems(Add(reply, "map"), maps);
+            Add(reply, "progmap_exist", withMap == null ? "NO" : "YES");
+            if (withMap != null)
             {
-                XmlElement map = Add(reply, "map");
-                foreach (XmlElement m in maps)
-                {
-                    XmlElement item = Add(map, "item");
-                    Add(item, "id", m.GetAttribute("id"));
-                    Add(item, "ticket", m.GetAttribute("ticket"));
-                    Add(item, "name", Uri.EscapeDataString(m.GetAttribute("name")));
-                    Add(item, "size", m.GetAttribute("size"));
-                }
+                XmlElement progmap = Add(reply, "progmap");
+                XmlElement prog = Add(progmap, "prog");
+                Add(prog, "version", offer.GetAttribute("version"));
+                Add(prog, "joint", offer.GetAttribute("joint"));
+                MapItems(Add(progmap, "map"), new[] { withMap });
             }
-            Add(reply, "progmap_exist", "NO");
+        }
+
+        private static void MapItems(XmlElement map, IEnumerable<XmlElement> maps)
+        {
+            foreach (XmlElement m in maps)
+            {
+                XmlElement item = Add(map, "item");
+                Add(item, "id", m.GetAttribute("id"));
+                Add(item, "ticket", m.GetAttribute("ticket"));
+                Add(item, "name", Uri.EscapeDataString(m.GetAttribute("name")));
+                Add(item, "size", m.GetAttribute("size"));
+            }
         }
 
         // The details of the package asked for by its version and joint.

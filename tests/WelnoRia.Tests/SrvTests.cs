@@ -123,6 +123,21 @@ namespace WelnoRia.Tests
         }
 
         [Fact]
+        public void ProgramThatGoesWithANewerMapIsOfferedAsProgramAndMap()
+        {
+            string catalogue = Path.Combine(_dataDir, "catalogue.xml");
+            File.WriteAllText(catalogue, File.ReadAllText(catalogue).Replace("joint=\"J2\"", "joint=\"J2\" map=\"0020130101013000\""));
+            ValroTiaIF srv = new ValroTiaIF();
+            srv.GetUpdateInfo(Request(new NmProgramVersion("10", "101")), string.Empty, string.Empty);
+
+            Assert.False(srv.UpdateInfoInstance.ProgExist);
+            Assert.False(srv.UpdateInfoInstance.MapExist);
+            ProgmapUpdateInfo progmap = srv.UpdateInfoInstance.ProgmapUpdateInfo;
+            Assert.Equal("0020130101013000", progmap.MapUpdateInfoList.Single().Id);
+            Assert.Equal("prog0200.zip", progmap.ProgDetailInfo.PackageInfoList.Single().Name);
+        }
+
+        [Fact]
         public void ReservationIsMadeSeenChangedAndCancelled()
         {
             const string pid = "AB1234CD00012345";

@@ -23,7 +23,11 @@ namespace WelnoRia.ELNENO.Ctl {
             /// <summary>開始</summary>
             DL_ING,
             /// <summary>完了</summary>
-            DL_FINISH
+            DL_FINISH,
+            /// <summary>待機</summary>
+            DL_WAITING,
+            /// <summary>停止</summary>
+            DL_STOP
         }
         /// <summary>展開状態</summary>
         public enum Update_Status {
@@ -32,7 +36,11 @@ namespace WelnoRia.ELNENO.Ctl {
             /// <summary>開始</summary>
             SD_ING,
             /// <summary>完了</summary>
-            SD_FINISH
+            SD_FINISH,
+            /// <summary>待機</summary>
+            SD_WAITING,
+            /// <summary>停止</summary>
+            SD_STOP
         }
         /// <summary>パッケージタイプ</summary>
         public enum Package_type {

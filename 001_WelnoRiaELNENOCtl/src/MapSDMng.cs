@@ -22,6 +22,9 @@ namespace WelnoRia.ELNENO.Ctl
 
 		private const UInt32 HRESULT_SHARING_VIOLATION = 0x80070013;	// 共有違反
 
+		public const int CntZero = 0;									// 件数：0
+		public const int CntOne = 1;									// 件数：1
+
 		/// <summary>
 		/// 地図SD作成状態
 		/// </summary>

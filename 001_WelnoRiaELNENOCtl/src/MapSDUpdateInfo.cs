@@ -124,7 +124,7 @@ namespace WelnoRia.ELNENO.Ctl
                         // it to the archive's unpacked size.
                         this._unzipSize = this._unzipSize + zipInstance.GetUnZipSize();
                         //*地図データの場合 ファイルサイズ（MUM解凍後）を求める
-                        if (this._type == DownloadPackage.Package_type.MAP && pkg.PackageStatus == DownloadPackage.Package_Status.GETFILE)
+                        if (this._type == DownloadPackage.Package_type.MAP && pkg.PackageStatus == DownloadPackage.Package_Status.ZIP)
                         {
                             this._mapunzipSize = zipInstance.GetMapUnZipSize();
                         }

@@ -15,7 +15,9 @@ namespace WelnoRia.ELNENO.Ctl
 			/// <summary>空き</summary>
 			POSSIBLE = 0,
 			/// <summary>埋まっている</summary>
-			IMPOSSIBLE
+			IMPOSSIBLE,
+			/// <summary>予約可</summary>
+			RSV_ENABLE
 		}
 
 

@@ -49,9 +49,9 @@ namespace WelnoRia.ELNENO.UI
         {
             switch (dlType)
             {
-                case DownloadItem.DL_type.RUN_MAP:
+                case DownloadItem.DL_type.PROGMAP:
                     return 0;
-                case DownloadItem.DL_type.UPDATE:
+                case DownloadItem.DL_type.PROGRAM:
                     return 1;
                 case DownloadItem.DL_type.MAP:
                     return 2;
@@ -65,9 +65,9 @@ namespace WelnoRia.ELNENO.UI
         {
             switch (mapType)
             {
-                case DownloadPackage.Map_type.FIRST:
+                case DownloadPackage.Map_type.DIF:
                     return 0;
-                case DownloadPackage.Map_type.SECOND:
+                case DownloadPackage.Map_type.ALL:
                     return 1;
             }
 

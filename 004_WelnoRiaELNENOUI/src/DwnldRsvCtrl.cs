@@ -287,7 +287,7 @@ namespace WelnoRia.ELNENO.UI
                     (info.Coord.Y <= args.Y) && (args.Y < info.Coord.Y + y_size))
                 {
                     // 過去日でなく予約取消し状態でないか
-                    if (info.B_enable && (info.Drsv_sts != DayStatus.Status.RSV_CANCEL))
+                    if (info.B_enable && (info.Drsv_sts != DayStatus.Status.ALL_RESERVED))
                     {
                         // Loads the clicked day without retry. FAIL_OLD means stale server data,
                         // so the month is reloaded at server time and the month panel stays. Any
@@ -366,13 +366,13 @@ namespace WelnoRia.ELNENO.UI
                         // 当月末
                         switch (info.Drsv_sts)
                         {
-                            case DayStatus.Status.Null:
+                            case DayStatus.Status.HALF_CAN_RESERVED:
                                 sts = 0;
                                 break;
-                            case DayStatus.Status.RSV_ENABLE:
+                            case DayStatus.Status.HALF_IS_RESERVED:
                                 sts = 1;
                                 break;
-                            case DayStatus.Status.RSV_CANCEL:
+                            case DayStatus.Status.ALL_RESERVED:
                             default:
                                 sts = 2;
                                 break;
@@ -383,13 +383,13 @@ namespace WelnoRia.ELNENO.UI
                         // 当月の分割月末
                         switch (info.Drsv_sts)
                         {
-                            case DayStatus.Status.Null:
+                            case DayStatus.Status.HALF_CAN_RESERVED:
                                 sts = 3;
                                 break;
-                            case DayStatus.Status.RSV_ENABLE:
+                            case DayStatus.Status.HALF_IS_RESERVED:
                                 sts = 4;
                                 break;
-                            case DayStatus.Status.RSV_CANCEL:
+                            case DayStatus.Status.ALL_RESERVED:
                             default:
                                 sts = 5;
                                 break;
@@ -522,7 +522,7 @@ namespace WelnoRia.ELNENO.UI
                     _Mcldr_cells[index].Date_time = new DateTime(0);
                     _Mcldr_cells[index].B_enable = false;
                     _Mcldr_cells[index].B_rsvd = false;
-                    _Mcldr_cells[index].Drsv_sts = DayStatus.Status.RSV_CANCEL;
+                    _Mcldr_cells[index].Drsv_sts = DayStatus.Status.ALL_RESERVED;
                 }
                 Lbl_DCHeader.Text = string.Empty;
                 _Mcldr_datetime = month;
@@ -575,7 +575,7 @@ namespace WelnoRia.ELNENO.UI
                 _Mcldr_cells[index].Date_time = new DateTime(0);
                 _Mcldr_cells[index].B_enable = false;
                 _Mcldr_cells[index].B_rsvd = false;
-                _Mcldr_cells[index].Drsv_sts = DayStatus.Status.RSV_CANCEL;
+                _Mcldr_cells[index].Drsv_sts = DayStatus.Status.ALL_RESERVED;
                 _Mcldr_cells[index].Split_sts = SplitStatus.NORMAL;
 
                 if ((index_base <= index) && (index <= index_end))
@@ -679,7 +679,7 @@ namespace WelnoRia.ELNENO.UI
         private bool SearchDayStatus(List<DayStatus> list, DateTime dt, out DayStatus.Status status)
         {
             //[問合せ表B024S]No.2 対処のため処理を追加
-            status = DayStatus.Status.RSV_CANCEL;
+            status = DayStatus.Status.ALL_RESERVED;
             if (list == null) return false;
 
             // Matches on date only, and the first matching entry wins. On a miss or a null list
@@ -765,14 +765,14 @@ namespace WelnoRia.ELNENO.UI
                     img.Dispose();
 
                     int sts = 2;;
-                    // Only Null gets image 0; every other slot status uses image 2.
+                    // Only POSSIBLE gets image 0; every other slot status uses image 2.
                     switch (info.Trsv_sts)
                     {
-                        case WelnoRia.ELNENO.Ctl.TimeStatus.Status.Null:
+                        case WelnoRia.ELNENO.Ctl.TimeStatus.Status.POSSIBLE:
                             sts = 0;
                             break;
                         case WelnoRia.ELNENO.Ctl.TimeStatus.Status.RSV_ENABLE:
-                        case WelnoRia.ELNENO.Ctl.TimeStatus.Status.RSV_CANCEL:
+                        case WelnoRia.ELNENO.Ctl.TimeStatus.Status.IMPOSSIBLE:
                         default:
                             sts = 2;
                             break;
@@ -954,7 +954,7 @@ namespace WelnoRia.ELNENO.UI
                 if ((info.Coord.X <= args.X) && (args.X < info.Coord.X + _Dcldr_X_cellsize) &&
                     (info.Coord.Y <= args.Y) && (args.Y < info.Coord.Y + _Dcldr_Y_cellsize))
                 {
-                    if (info.B_enable && (info.Trsv_sts != TimeStatus.Status.RSV_CANCEL))
+                    if (info.B_enable && (info.Trsv_sts != TimeStatus.Status.IMPOSSIBLE))
                     {
                         using (var dlg = new DwnldRsvForm())
                         {
@@ -1003,7 +1003,7 @@ namespace WelnoRia.ELNENO.UI
                     cldr[index].Date_time = hour;
                     cldr[index].B_enable = false;
                     cldr[index].B_rsvd = false;
-                    cldr[index].Trsv_sts = TimeStatus.Status.RSV_CANCEL;
+                    cldr[index].Trsv_sts = TimeStatus.Status.IMPOSSIBLE;
                     hour = hour.AddMinutes(30);
                 }
                 return;
@@ -1034,7 +1034,7 @@ namespace WelnoRia.ELNENO.UI
                 cldr[index].Date_time = hour;
                 cldr[index].B_enable = false;
                 cldr[index].B_rsvd = false;
-                cldr[index].Trsv_sts = TimeStatus.Status.RSV_CANCEL;
+                cldr[index].Trsv_sts = TimeStatus.Status.IMPOSSIBLE;
 
                 TimeStatus.Status status;
                 // The slot must be strictly later than the rounded block, so the half hour in
@@ -1068,7 +1068,7 @@ namespace WelnoRia.ELNENO.UI
         private bool SearchTimeStatus(List<TimeStatus> list, DateTime dt, out TimeStatus.Status status)
         {
             //[問合せ表B024S]No.2 対処のため処理を追加
-            status = TimeStatus.Status.RSV_CANCEL;
+            status = TimeStatus.Status.IMPOSSIBLE;
             if (list == null) return false;
 
             // Only hour and minute are compared, so the list is taken as belonging to the

@@ -64,9 +64,9 @@ namespace WelnoRia.ELNENO.UI
                 // differential label. With no Map package, the name stays empty.
                 foreach (DownloadPackage pkg in item.PkgCollection)
                 {
-                    if (pkg.PackageType == DownloadPackage.Package_type.Map)
+                    if (pkg.PackageType == DownloadPackage.Package_type.MAP)
                     {
-                        if (pkg.MapType == DownloadPackage.Map_type.All)
+                        if (pkg.MapType == DownloadPackage.Map_type.ALL)
                         {
                             result = DwnldLstAllMapVer + ver + DwnldLstStrEnd;
                         }
@@ -197,10 +197,10 @@ namespace WelnoRia.ELNENO.UI
             string result;
             foreach (DownloadPackage pkg in item.PkgCollection)
             {
-                if (pkg.PackageType == DownloadPackage.Package_type.Map)
+                if (pkg.PackageType == DownloadPackage.Package_type.MAP)
                 {
                     List<WebLinkListInfo> lst;
-                    if (pkg.MapType == DownloadPackage.Map_type.All)
+                    if (pkg.MapType == DownloadPackage.Map_type.ALL)
                     {
                         lst = NmuiCtlAcesr.MapAllLst;
                     }
@@ -303,9 +303,9 @@ namespace WelnoRia.ELNENO.UI
             // Purchase is offered only when the item is not reserved, not downloaded, has no
             // licence, and its update status is not LatestReserved.
             if (item != null &&
-                item.GetUpdateStatus() != DownloadPackage.Update_Status.LatestReserved &&
-                item.GetDownloadStatus() == DownloadPackage.Download_Status.NotDownloaded &&
-                item.GetReservedStatus() != DownloadPackage.Reserved_Status.Reserved &&
+                item.GetUpdateStatus() != DownloadPackage.Update_Status.SD_FINISH &&
+                item.GetDownloadStatus() == DownloadPackage.Download_Status.DL_NONE &&
+                item.GetReservedStatus() != DownloadPackage.Reserved_Status.RES_FINISH &&
                 !item.Licence)
             {
                 return true;

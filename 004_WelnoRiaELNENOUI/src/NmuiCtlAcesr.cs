@@ -551,14 +551,14 @@ namespace WelnoRia.ELNENO.UI    //WelnoRia.ELNENO.UI
                     // Each folder check warns on its own, so one startup can show several warnings
                     // in a row.
                     ret = _setFunc.IsReplaceFld();
-                    if (ret != SetFunc.ReplaceFld.NONE)
+                    if (ret != SetFunc.ReplaceFld.NORMAL)
                     {
                         NmuiUtil.Warning(owner, string.Format(Resources.MSGW103, GetLblSettingFolder(ret)));
                     }
 
                     //ダウンロード/一時ファイル保存先プロテクト
                     ret = _setFunc.IsWriteProtect();
-                    if (ret != SetFunc.ReplaceFld.NONE)
+                    if (ret != SetFunc.ReplaceFld.NORMAL)
                     {
                         NmuiUtil.Warning(owner, string.Format(Resources.MSGW901, GetLblSettingFolder(ret)));
                     }
@@ -566,7 +566,7 @@ namespace WelnoRia.ELNENO.UI    //WelnoRia.ELNENO.UI
 
                     //保存先SDと格納場所が同じ時
                     ret = _setFunc.IsReplaceFldMapSD();
-                    if (ret != SetFunc.ReplaceFld.NONE)
+                    if (ret != SetFunc.ReplaceFld.NORMAL)
                     {
                         NmuiUtil.Warning(owner, string.Format(Resources.MSGW104, GetLblSettingFolder(ret)));
                     }
@@ -634,7 +634,7 @@ namespace WelnoRia.ELNENO.UI    //WelnoRia.ELNENO.UI
             string rt = string.Empty;
 
             // NONE, or any value not listed here, gives an empty label.
-            if (rep == SetFunc.ReplaceFld.DWNLD)
+            if (rep == SetFunc.ReplaceFld.DOWNLOAD)
             {
                 rt = "ダウンロード先";
             }
@@ -642,7 +642,7 @@ namespace WelnoRia.ELNENO.UI    //WelnoRia.ELNENO.UI
             {
                 rt = "一時ファイル保存先";
             }
-            else if (rep == SetFunc.ReplaceFld.DWNLDandTEMP)
+            else if (rep == SetFunc.ReplaceFld.DLTEMP)
             {
                 rt = "ダウンロード先および一時ファイル保存先";
             }
@@ -972,7 +972,7 @@ namespace WelnoRia.ELNENO.UI    //WelnoRia.ELNENO.UI
         private static bool IsDrsvItem(DownloadItem item)
         {
             if ((item != null) &&
-                (item.GetReservedStatus() == DownloadPackage.Reserved_Status.RESERVED))
+                (item.GetReservedStatus() == DownloadPackage.Reserved_Status.RES_FINISH))
             {
                 return true;
             }
@@ -992,8 +992,8 @@ namespace WelnoRia.ELNENO.UI    //WelnoRia.ELNENO.UI
             // This is true only for a reserved item whose download status is WAIT or NOW_ING.
             if ((item != null) && IsDrsvItem(item))
             {
-                if (item.GetDownloadStatus() == DownloadPackage.Download_Status.WAIT ||
-                    item.GetDownloadStatus() == DownloadPackage.Download_Status.NOW_ING)
+                if (item.GetDownloadStatus() == DownloadPackage.Download_Status.DL_NONE ||
+                    item.GetDownloadStatus() == DownloadPackage.Download_Status.DL_ING)
                 {
                     return true;
                 }
@@ -1038,7 +1038,7 @@ namespace WelnoRia.ELNENO.UI    //WelnoRia.ELNENO.UI
                     // else that item contains.
                     foreach (DownloadPackage pkg in item.PkgCollection)
                     {
-                        if (pkg.PackageType == DownloadPackage.Package_type.mapdata)
+                        if (pkg.PackageType == DownloadPackage.Package_type.MAP)
                         {   //マップのみアイテムが見つかった
                             return item;
                         }

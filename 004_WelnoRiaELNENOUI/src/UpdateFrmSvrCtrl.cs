@@ -329,7 +329,7 @@ namespace WelnoRia.ELNENO.UI
                 
                 // Rows already saved to SD and hidden rows start unchecked and are not assigned
                 // for download. Every other non-purchase row starts checked and assigned.
-                if (item.GetUpdateStatus() == DownloadPackage.Update_Status.SDSAVE_COMPLETED || !visibled)
+                if (item.GetUpdateStatus() == DownloadPackage.Update_Status.SD_FINISH || !visibled)
                 {
                     // チェックなし
                     item.DownloadAssign = check;
@@ -352,7 +352,7 @@ namespace WelnoRia.ELNENO.UI
                 //--- ファイル名(ラベル)表示 ---
                 string prgMapVersion;
 
-                if (item.DownloadType == DownloadItem.DL_type.PRG)// 全体パッケージのみバージョンのみ
+                if (item.DownloadType == DownloadItem.DL_type.PROGRAM)// 全体パッケージのみバージョンのみ
                 {
                     prgMapVersion = ListDetailInfo.PrgVersionName(item);
                 }
@@ -420,7 +420,7 @@ namespace WelnoRia.ELNENO.UI
         private string Dgv_DwnldLst_GetStatus(DownloadItem item)
         {
             //--- 完了 ---
-            if(item.GetUpdateStatus() == DownloadPackage.Update_Status.SDSAVE_COMPLETED)
+            if(item.GetUpdateStatus() == DownloadPackage.Update_Status.SD_FINISH)
             {
                 return DwnldLstStsSdSaveComplete;
             }
@@ -428,18 +428,18 @@ namespace WelnoRia.ELNENO.UI
             DownloadPackage.Download_Status dwnld_status = item.GetDownloadStatus();
             
             //--- ダウンロード済 ---
-            if( dwnld_status == DownloadPackage.Download_Status.COMPLETED)
+            if( dwnld_status == DownloadPackage.Download_Status.DL_FINISH)
             {
                 return DwnldLstStsDwnldComplete;
             }
                 
             //--- ダウンロード中 ---
-            if( dwnld_status == DownloadPackage.Download_Status.DOWNLOADING){
+            if( dwnld_status == DownloadPackage.Download_Status.DL_ING){
                 return DwnldLstStsDwnlding;
             }
                 
             //--- 予約 ---
-            if( item.GetReservedStatus() == DownloadPackage.Reserved_Status.RESERVED)
+            if( item.GetReservedStatus() == DownloadPackage.Reserved_Status.RES_FINISH)
             {
                 List<DateTime> reservedList = item.GetReservedInfo();
 
@@ -610,9 +610,9 @@ namespace WelnoRia.ELNENO.UI
             DwnldSize dlSize = new DwnldSize();
             switch (item.DownloadType)
             {
-                case DownloadItem.DL_type.PRG:
+                case DownloadItem.DL_type.PROGRAM:
                 case DownloadItem.DL_type.MAP:
-                case DownloadItem.DL_type.PRG_MAP:
+                case DownloadItem.DL_type.PROGMAP:
                     foreach (DownloadPackage pkg in item.PkgCollection)
                     {
                         if (pkg.PackageType == DownloadPackage.Package_type.PROGRAM)
@@ -621,11 +621,11 @@ namespace WelnoRia.ELNENO.UI
                         }
                         else if (pkg.PackageType == DownloadPackage.Package_type.MAP)
                         {
-                            if (pkg.MapType == DownloadPackage.Map_type.ALLMAP)
+                            if (pkg.MapType == DownloadPackage.Map_type.ALL)
                             {
                                 dlSize.all_map += pkg.PackageSize;
                             }
-                            else if (pkg.MapType == DownloadPackage.Map_type.DIFFMAP)
+                            else if (pkg.MapType == DownloadPackage.Map_type.DIF)
                             {
                                 dlSize.dif_map += pkg.PackageSize;
                             }
@@ -700,7 +700,7 @@ namespace WelnoRia.ELNENO.UI
                 int dix = (int)Dgv_DwnldLst.Rows[e.RowIndex].Tag;
                 DownloadItem item = NmuiCtlAcesr.DwnldItemLst[dix];
 
-                if (item.DownloadType == DownloadItem.DL_type.PRG)
+                if (item.DownloadType == DownloadItem.DL_type.PROGRAM)
                 {
                     new DetailForm().ShowDialogPrg(this, item);
                 }
@@ -708,7 +708,7 @@ namespace WelnoRia.ELNENO.UI
                 {
                     new DetailForm().ShowDialogMap(this, item);
                 }
-                else if (item.DownloadType == DownloadItem.DL_type.PRG_MAP)
+                else if (item.DownloadType == DownloadItem.DL_type.PROGMAP)
                 {
                     new DetailForm().ShowDialogPrgMap(this, item);
                 }
@@ -897,7 +897,7 @@ namespace WelnoRia.ELNENO.UI
         {
             //--- 全体＋地図の項目がある場合、全体のみの行は表示しない ---
             
-            if(item.DownloadType == DownloadItem.DL_type.PRG && DwnldItemLst_ExistsItem(DownloadItem.DL_type.PRG_MAP))
+            if(item.DownloadType == DownloadItem.DL_type.PROGRAM && DwnldItemLst_ExistsItem(DownloadItem.DL_type.PROGMAP))
             {
                 return false;
             }
@@ -922,8 +922,8 @@ namespace WelnoRia.ELNENO.UI
             {   
                 if (Dgv_DwnldLst.Rows[i].Cells[(int)eColIndex.CHECK].Value.Equals(true))
                 {
-                    if (Dgv_DwnldLst.Rows[i].Cells[(int)eColIndex.DLTYPE].Value.Equals(DownloadItem.DL_type.PRG) || 
-                        Dgv_DwnldLst.Rows[i].Cells[(int)eColIndex.DLTYPE].Value.Equals(DownloadItem.DL_type.PRG_MAP))
+                    if (Dgv_DwnldLst.Rows[i].Cells[(int)eColIndex.DLTYPE].Value.Equals(DownloadItem.DL_type.PROGRAM) || 
+                        Dgv_DwnldLst.Rows[i].Cells[(int)eColIndex.DLTYPE].Value.Equals(DownloadItem.DL_type.PROGMAP))
                     {
                         return true;
                     }
@@ -944,7 +944,7 @@ namespace WelnoRia.ELNENO.UI
                     return pkg.MapType;
                 }
             }
-            return DownloadPackage.Map_type.Undefined;
+            return DownloadPackage.Map_type.UNKNOWN;
         }
 
         //--- ダウンロードリストのソート ---
@@ -959,18 +959,18 @@ namespace WelnoRia.ELNENO.UI
             // The checks run in this order: saved to SD, then not downloaded (reserved, then
             // unlicensed, then new), then downloading (reserved). Everything else shows the plain
             // icon.
-            if (item.GetUpdateStatus() == DownloadPackage.Update_Status.SDSAVE_COMPLETED)
+            if (item.GetUpdateStatus() == DownloadPackage.Update_Status.SD_FINISH)
             {
                 //--- SD保存=>アイコンなし ---
                 return "old";
                     
             }
 
-            if (item.GetDownloadStatus() == DownloadPackage.Download_Status.UNDOWNLOAD)
+            if (item.GetDownloadStatus() == DownloadPackage.Download_Status.DL_NONE)
             {
                 //--- ダウンロード前 ---
                     
-                if (item.GetReservedStatus() == DownloadPackage.Reserved_Status.RESERVED)
+                if (item.GetReservedStatus() == DownloadPackage.Reserved_Status.RES_FINISH)
                 {
                     return "rsv";
                 }
@@ -985,10 +985,10 @@ namespace WelnoRia.ELNENO.UI
                 return "new";
                     
             }
-            else if (item.GetDownloadStatus() == DownloadPackage.Download_Status.DOWNLOADING)
+            else if (item.GetDownloadStatus() == DownloadPackage.Download_Status.DL_ING)
             {
                 //--- ダウンロード中 ---
-                if (item.GetReservedStatus() == DownloadPackage.Reserved_Status.RESERVED)
+                if (item.GetReservedStatus() == DownloadPackage.Reserved_Status.RES_FINISH)
                 {
                     return "rsv";
                 }
@@ -1282,7 +1282,7 @@ namespace WelnoRia.ELNENO.UI
                     //--- ダウンロード先のサブフォルダを指定して、SD保存対象のパッケージを集める ---
                     foreach (DownloadPackage pkg in item.PkgCollection)
                     {
-                        if (pkg.UpdateStatus != DownloadPackage.Update_Status.SDSAVE_COMPLETED)
+                        if (pkg.UpdateStatus != DownloadPackage.Update_Status.SD_FINISH)
                         {
                             info = new MapSDUpdateInfo(Path.Combine(NmuiCtlAcesr.CurrentSd.DownloadFolder, item.SubFolder), pkg, item);
                             lstMapSDUpdate.Add(info);
@@ -1312,12 +1312,12 @@ namespace WelnoRia.ELNENO.UI
 
             dlMng.Initialize();
             //--- 各アプリからのスケジュール情報の読込み ---
-            dlMng.GetScheduleInfo(DlMgrMng.SchKind.UPDATE_SD);
+            dlMng.GetScheduleInfo(DlMgrMng.SchKind.DISTRIBUTION);
             foreach (NoticeInfo noticeInfo in dlMng.NoticeInfoList)
             {
                 switch (noticeInfo.MapType)
                 {
-                    case DownloadPackage.Map_type.ALLMAP:
+                    case DownloadPackage.Map_type.ALL:
                         foreach (DateTime date in noticeInfo.Distribution)
                         {
                             dtTmp = date;

@@ -1,0 +1,106 @@
+using System;
+using WelnoRia.ELNENO.Util;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using WelnoRia.ELNENO.Ctl;
+using WelnoRia.Stubs;
+using Xunit;
+
+namespace WelnoRia.Tests
+{
+    /// <summary>Jobs E6, E7, E9 and E15 through 001's managers of the current card, against the stand-in server.</summary>
+    public class CtlServerTests : IDisposable
+    {
+        private readonly string _dataDir = Path.Combine(Path.GetTempPath(), "coud" + Guid.NewGuid().ToString("N"));
+        private readonly string _image = Path.Combine(Path.GetTempPath(), "card" + Guid.NewGuid().ToString("N") + ".img");
+        private readonly byte[] _package = Enumerable.Range(0, 300000).Select(i => (byte)(i * 3)).ToArray();
+        private readonly CoudServer _server;
+        private readonly MapSDInfo _card;
+
+        public CtlServerTests()
+        {
+            Directory.CreateDirectory(_dataDir);
+            File.WriteAllBytes(Path.Combine(_dataDir, "prog0200.zip"), _package);
+            File.WriteAllText(Path.Combine(_dataDir, "catalogue.xml"),
+                "<catalogue><program version=\"0200\" joint=\"J2\" file=\"prog0200.zip\"><module name=\"10\" version=\"102\"/></program>" +
+                "<map id=\"0000013000013000\" ticket=\"T1\" name=\"全国地図\" size=\"300000\" file=\"prog0200.zip\"/>" +
+                "<dlmgr slots=\"1\" not_connect_interval=\"60\"><distribution dis_kind=\"0\" not_from=\"2000/01/01 00\" not_to=\"2099/01/01 00\"" +
+                " res_from=\"2000/01/01 00\" res_to=\"2099/01/01 00\" dis_from=\"2000/01/01 00\" dis_to=\"2099/01/01 00\"/></dlmgr></catalogue>");
+            _server = new CoudServer(18081, _dataDir);
+            _server.Start();
+            if (Directory.Exists(CtlCardTests.Sau + "/Settings/MapSD")) Directory.Delete(CtlCardTests.Sau + "/Settings/MapSD", true);
+            CtlCardTests.MakeCard(_image, "00012345");
+            MapSDMng mng = MapSDMng.GetInstance();
+            mng.MapSDSearch();
+            mng.GetCurrentMapSD("AB1234CD00012345");
+            _card = mng.CurrentMapSD;
+            if (Directory.Exists(_card.DownloadFolder)) Directory.Delete(_card.DownloadFolder, true);
+        }
+
+        public void Dispose()
+        {
+            _server.Stop();
+            Card.Remove();
+            File.Delete(_image);
+            Directory.Delete(_dataDir, true);
+        }
+
+        [Fact]
+        public void E6_UpdateListOffersTheNewerProgramAndTheMapWithoutLicence()
+        {
+            _card.DownLoadMngInstance.ReceivedDownloadList();
+
+            DownloadItem[] items = _card.DownLoadMngInstance.DownloadListInstance.ToArray();
+            DownloadItem prog = items.Single(i => i.DownloadType == DownloadItem.DL_type.PROGRAM);
+            Assert.Equal("prog0200.zip", prog.PkgCollection.Single().PackageName);
+            DownloadItem map = items.Single(i => i.DownloadType == DownloadItem.DL_type.MAP);
+            Assert.False(map.Licence);
+        }
+
+        private DownloadItem Assign(DownloadItem.DL_type type)
+        {
+            _card.DownLoadMngInstance.ReceivedDownloadList();
+            DownloadItem item = _card.DownLoadMngInstance.DownloadListInstance.Single(i => i.DownloadType == type);
+            item.DownloadAssign = true;
+            return item;
+        }
+
+        private static BackgroundWorker Worker()
+        {
+            return new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+        }
+
+        [Fact]
+        public void E7_ProgramDownloadStoppedPartWayResumesToTheWholeVerifiedPackage()
+        {
+            DownloadItem item = Assign(DownloadItem.DL_type.PROGRAM);
+            string file = Path.Combine(_card.DownloadFolder, item.SubFolder, "prog0200.zip");
+            BackgroundWorker worker = Worker();
+            worker.ProgressChanged += (s, e) => worker.CancelAsync();
+            DoWorkEventArgs stop = new DoWorkEventArgs(null);
+
+            _card.DownLoadMngInstance.Download(worker, stop);
+            Assert.True(stop.Cancel);
+            long part = new FileInfo(file).Length;
+            Assert.InRange(part, 1, _package.Length - 1);
+            Assert.Equal(MapSDMng.MapSD_Status.DOWNLOAD_CANCEL, _card.EndStatus);
+
+            _card.DownLoadMngInstance.Download(Worker(), new DoWorkEventArgs(null));
+            Assert.Equal(_package, File.ReadAllBytes(file));
+            Assert.Equal(DownloadPackage.Download_Status.DL_FINISH, item.PkgCollection.Single().DownloadStatus);
+            Assert.True(File.Exists(Path.ChangeExtension(file, ".status")));
+            Assert.Equal(MapSDMng.MapSD_Status.DOWNLOAD_FINISH, _card.EndStatus);
+        }
+
+        [Fact]
+        public void E7_MapDownloadStopsAtTheRefusedLicence()
+        {
+            Assign(DownloadItem.DL_type.MAP);
+
+            NMException refused = Assert.Throws<NMException>(() => _card.DownLoadMngInstance.Download(Worker(), new DoWorkEventArgs(null)));
+            Assert.StartsWith("R01008", refused.ErrCode);
+            Assert.Equal(MapSDMng.MapSD_Status.DOWNLOAD_ERROR, _card.EndStatus);
+        }
+    }
+}

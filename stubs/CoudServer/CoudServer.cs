@@ -98,7 +98,7 @@ namespace WelnoRia.Stubs
             res.Headers["X-App-Res"] = "OK";
             if (service.StartsWith("opcon.lmgr."))
             {
-                WriteText(res, "text/xml", Opcon(service.Substring(11), Form(body)));
+                WriteText(res, "text/xml", Opcon(service.Substring(11), Pid(req), Form(body)));
                 return;
             }
             XmlDocument request = new XmlDocument { XmlResolver = null };
@@ -125,6 +125,13 @@ namespace WelnoRia.Stubs
                     break;
             }
             WriteText(res, "text/xml", reply.OuterXml);
+        }
+
+        private static string Pid(HttpListenerRequest req)
+        {
+            foreach (string part in (req.Headers["Cookie"] ?? "").Split(';'))
+                if (part.Trim().StartsWith("PID=")) return part.Trim().Substring(4);
+            return "";
         }
 
         // A form-encoded body (System.Web is not used: loading it in a process changes that process's
@@ -491,14 +498,20 @@ namespace WelnoRia.Stubs
                 body.ForEach(a => a());
         }
 
-        // opcon.lmgr: a device start date is taken; no licence is ever held (unpaid), so the list is
-        // empty and a licence update is refused.
-        private static string Opcon(string api, Dictionary<string, string> form)
+        private readonly HashSet<string> _startDates = new HashSet<string>();
+
+        // opcon.lmgr: the device start date is kept per PID, once (a registered device is refused);
+        // no licence is ever held (unpaid), so the list is empty and a licence update is refused.
+        private string Opcon(string api, string pid, Dictionary<string, string> form)
         {
             switch (api)
             {
                 case "registDevStartDate":
-                    return !form.ContainsKey("activateDate") ? "<RESPONSE><RESULT>NG</RESULT><ERROR_CODE>PARAM</ERROR_CODE></RESPONSE>" : "<RESPONSE><RESULT>OK</RESULT></RESPONSE>";
+                    if (!form.ContainsKey("activateDate"))
+                        return "<RESPONSE><RESULT>NG</RESULT><ERROR_CODE>PARAM</ERROR_CODE></RESPONSE>";
+                    if (!_startDates.Add(pid))
+                        return "<RESPONSE><RESULT>NG</RESULT><ERROR_CODE>REGISTERED</ERROR_CODE></RESPONSE>";
+                    return "<RESPONSE><RESULT>OK</RESULT></RESPONSE>";
                 case "getLicenceList":
                     return "<RESPONSE><RESULT>OK</RESULT></RESPONSE>";
                 default:

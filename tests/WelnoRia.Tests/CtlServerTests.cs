@@ -102,5 +102,47 @@ namespace WelnoRia.Tests
             Assert.StartsWith("R01008", refused.ErrCode);
             Assert.Equal(MapSDMng.MapSD_Status.DOWNLOAD_ERROR, _card.EndStatus);
         }
+
+        [Fact]
+        public void E9_ReservationIsSeenChangedAndCancelledAndAFullSlotRefused()
+        {
+            Assign(DownloadItem.DL_type.MAP);
+            DlMgrMng dlmgr = _card.DlMgrMngIns;
+            DateTime day = DateTime.Today.AddDays(1);
+            DownloadPackage map = _card.DownLoadMngInstance.DownloadListInstance.Single(i => i.DownloadType == DownloadItem.DL_type.MAP).PkgCollection.Single();
+
+            dlmgr.EntryMyReserved(day.AddHours(10));
+            dlmgr.AcquireMyReserved();
+            Assert.Equal(DownloadPackage.Reserved_Status.RES_FINISH, map.ReservedStatus);
+            Assert.Equal(day.AddHours(10), map.ReservedFrom);
+            dlmgr.GetDayReservedInfo(day);
+            Assert.Equal(TimeStatus.Status.IMPOSSIBLE, dlmgr.DayInfoIns.TimeStatusList.Single(t => t.Time == day.AddHours(10)).ReservedStatus);
+            Assert.Equal(TimeStatus.Status.POSSIBLE, dlmgr.DayInfoIns.TimeStatusList.Single(t => t.Time == day.AddHours(11)).ReservedStatus);
+            dlmgr.GetMonthReservedInfo(day);
+            Assert.Equal(DayStatus.Status.HALF_IS_RESERVED, dlmgr.MonthInfoIns.DayStatusList.Single(d => d.Day == day).ReservedStatus);
+
+            dlmgr.ChangeMyReserved(day.AddHours(11));
+            dlmgr.AcquireMyReserved();
+            Assert.Equal(day.AddHours(11), map.ReservedFrom);
+
+            dlmgr.DelMyReserved();
+            dlmgr.AcquireMyReserved();
+            Assert.Equal(DownloadPackage.Reserved_Status.RES_NONE, map.ReservedStatus);
+
+            // another device takes the only place of a slot: the reservation there is refused
+            ELNENO.Srv.ValroTiaDlMgrIF other = new ELNENO.Srv.ValroTiaDlMgrIF();
+            other.Initialize("ZZ9999ZZ00000001");
+            other.RegMyReserve(new ELNENO.Srv.ReqMyReserve { Pid = "ZZ9999ZZ00000001", DisKind = "0", DataDetail = "x", MapSize = "1", StrSize = "0", Mbps = "12", ResFrom = day.AddHours(12).ToString("yyyy/MM/dd HH:mm") });
+            NMException full = Assert.Throws<NMException>(() => dlmgr.EntryMyReserved(day.AddHours(12)));
+            Assert.Equal(NMException.ERRKIND.DLMGR, full.ErrKind);
+        }
+
+        [Fact]
+        public void E15_DeviceStartDateIsRegisteredOnce()
+        {
+            _card.DownLoadMngInstance.RegistDevStartDate();
+            NMException again = Assert.Throws<NMException>(() => _card.DownLoadMngInstance.RegistDevStartDate());
+            Assert.StartsWith("R06101", again.ErrCode);
+        }
     }
 }

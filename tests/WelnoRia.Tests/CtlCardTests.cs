@@ -79,5 +79,23 @@ namespace WelnoRia.Tests
             Assert.Empty(Records());
             Assert.Null(_mng.CurrentMapSD);
         }
+
+        [Fact]
+        public void E2_NoMoreThanTheMaximumNumberOfCardsIsRegistered()
+        {
+            int max = ConfigInfo.MaxMapSDCnt;
+            ConfigInfo.MaxMapSDCnt = 1;
+            try
+            {
+                MakeCard(_imageA, "00012345");
+                _mng.MapSDSearch();
+                MakeCard(_imageB, "00067890");
+                _mng.MapSDSearch();
+
+                Assert.Equal(new[] { "AB1234CD00012345_AB1234CD00012345.xml" }, Records());
+                Assert.True(_mng.IsMaxOverMapSD);
+            }
+            finally { ConfigInfo.MaxMapSDCnt = max; }
+        }
     }
 }

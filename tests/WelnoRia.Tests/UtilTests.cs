@@ -18,10 +18,11 @@ namespace WelnoRia.Tests
         [Fact]
         public void NmlogWritesTheAreaTagAndMessageAfterInitialize()
         {
+            // The first Initialize in the process sets the folder (the program's own start may have done it).
             NMLOG.Initialize(_dir);
             NMLOG.WriteLog(NMLOG.LOGTYPE.LOGTYPE_ERROR, NMLOG.FUNCTYPE.COMNISRV, "送信失敗 {0}", "R01010");
 
-            string log = File.ReadAllText(Path.Combine(_dir, "ELNENO.log"));
+            string log = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("LogBaseDirectory"), "ELNENO.log"));
             Assert.Contains("ERROR", log);
             Assert.Contains("UtilTests\tNmlogWritesTheAreaTagAndMessageAfterInitialize\t[SVR]\t送信失敗 R01010", log);
         }

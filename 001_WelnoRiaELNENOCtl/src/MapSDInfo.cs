@@ -133,7 +133,6 @@ namespace WelnoRia.ELNENO.Ctl
                 MapSDInfoFile file = new MapSDInfoFile();
                 file.FilePath = strPath;
                 file.ReadMapSDFile();
-                file.ReadDLInfo();
                 _file = file;
 
                 uint status;

@@ -1154,7 +1154,7 @@ namespace WelnoRia.ELNENO.Ctl
         /// ダウンロードステータスの変更
         /// </summary>
         /// <param name="status"></param>
-        private void SetEndStatus(MapSDMng.MapSD_Status status)
+        internal void SetEndStatus(MapSDMng.MapSD_Status status)
         {
             // The status file is written only when the status actually changes, so repeated calls
             // cost nothing.

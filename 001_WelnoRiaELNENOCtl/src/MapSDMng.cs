@@ -1240,7 +1240,7 @@ namespace WelnoRia.ELNENO.Ctl
 		/// <param name="allItemVer">全更新地図</param>
 		/// <param name="diffItemVer">差分更新地図</param>
 		/// <returns>最大バージョン値[yyyymmdd]</returns>
-		private string MaxMapItemVersion(string initItemVer, string allItemVer, string diffItemVer)
+		internal string MaxMapItemVersion(string initItemVer, string allItemVer, string diffItemVer)
 		{
 			string max_init_item_ver = string.Empty;
 			string max_all_item_ver = string.Empty;
@@ -1273,7 +1273,7 @@ namespace WelnoRia.ELNENO.Ctl
 		/// <param name="allVer">全更新地図情報</param>
 		/// <param name="diffVer">差分更新地図情報</param>
 		/// <returns>最大バージョン値</returns>
-		private string MaxMapVersion(string initVer, string allVer, string diffVer)
+		internal string MaxMapVersion(string initVer, string allVer, string diffVer)
 		{
 			// Zero stands for "no valid version". If all three inputs are invalid the result is
 			// "0", so two cards with no usable versions compare equal.

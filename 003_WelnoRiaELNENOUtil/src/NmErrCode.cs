@@ -29,6 +29,13 @@ namespace WelnoRia.ELNENO.Util
         // 未編集が存在エラー
         public const string R01011 = "R01011";
 
+        // -----------------SD保存--------------------
+        // SD保存エラー
+        public const string R07001 = "R07001";
+        // SD書込み確認エラー
+        public const string R07002 = "R07002";
+        // 地図更新エラー
+        public const string R07003 = "R07003";
         // -----------------最新エンジン取得--------------------
 
         // サーバ認証エラー

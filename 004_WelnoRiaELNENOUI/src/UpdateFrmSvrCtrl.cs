@@ -1272,25 +1272,7 @@ namespace WelnoRia.ELNENO.UI
 
         private List<MapSDUpdateInfo> GetMapSDUpdateList()
         {
-            List<MapSDUpdateInfo> lstMapSDUpdate = new List<MapSDUpdateInfo>();
-
-            MapSDUpdateInfo info = null;
-            foreach (DownloadItem item in NmuiCtlAcesr.CurrentSd.DownLoadMngInstance.DownloadListInstance)
-            {
-                if (item.DownloadAssign)
-                {
-                    //--- ダウンロード先のサブフォルダを指定して、SD保存対象のパッケージを集める ---
-                    foreach (DownloadPackage pkg in item.PkgCollection)
-                    {
-                        if (pkg.UpdateStatus != DownloadPackage.Update_Status.SD_FINISH)
-                        {
-                            info = new MapSDUpdateInfo(Path.Combine(NmuiCtlAcesr.CurrentSd.DownloadFolder, item.SubFolder), pkg, item);
-                            lstMapSDUpdate.Add(info);
-                        }
-                    }
-                }
-            }
-            return lstMapSDUpdate;
+            return NmuiCtlAcesr.CurrentSd.GetMapSDUpdateList();
         }
 
         /// <summary>

@@ -14,7 +14,8 @@ namespace WelnoRia.Tests
     {
         private readonly string _dataDir = Path.Combine(Path.GetTempPath(), "coud" + Guid.NewGuid().ToString("N"));
         private readonly string _image = Path.Combine(Path.GetTempPath(), "card" + Guid.NewGuid().ToString("N") + ".img");
-        private readonly byte[] _package = Enumerable.Range(0, 300000).Select(i => (byte)(i * 3)).ToArray();
+        private static readonly byte[] Module = Enumerable.Range(0, 300000).Select(i => (byte)(i * 7 % 251)).ToArray();
+        private readonly byte[] _package = ProgramZip();
         private readonly CoudServer _server;
         private readonly MapSDInfo _card;
 
@@ -23,7 +24,7 @@ namespace WelnoRia.Tests
             Directory.CreateDirectory(_dataDir);
             File.WriteAllBytes(Path.Combine(_dataDir, "prog0200.zip"), _package);
             File.WriteAllText(Path.Combine(_dataDir, "catalogue.xml"),
-                "<catalogue><program version=\"0200\" joint=\"J2\" file=\"prog0200.zip\"><module name=\"10\" version=\"102\"/></program>" +
+                "<catalogue><program version=\"0400\" joint=\"0102\" file=\"prog0200.zip\"><module name=\"10\" version=\"102\"/></program>" +
                 "<map id=\"0000013000013000\" ticket=\"T1\" name=\"全国地図\" size=\"300000\" file=\"prog0200.zip\"/>" +
                 "<dlmgr slots=\"1\" not_connect_interval=\"60\"><distribution dis_kind=\"0\" not_from=\"2000/01/01 00\" not_to=\"2099/01/01 00\"" +
                 " res_from=\"2000/01/01 00\" res_to=\"2099/01/01 00\" dis_from=\"2000/01/01 00\" dis_to=\"2099/01/01 00\"/></dlmgr></catalogue>");
@@ -38,8 +39,23 @@ namespace WelnoRia.Tests
             if (Directory.Exists(_card.DownloadFolder)) Directory.Delete(_card.DownloadFolder, true);
         }
 
+        // A program package as the server serves it: a zip with the module files for the card's UPDATE folder.
+        private static byte[] ProgramZip()
+        {
+            using (Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile())
+            using (MemoryStream stream = new MemoryStream())
+            {
+                zip.CompressionLevel = Ionic.Zlib.CompressionLevel.None;
+                zip.AddEntry("F10.102", Module);
+                zip.AddEntry("SUB/INFO.TXT", new byte[] { 1, 2, 3 });
+                zip.Save(stream);
+                return stream.ToArray();
+            }
+        }
+
         public void Dispose()
         {
+            if (Directory.Exists("/:")) Directory.Delete("/:", true);
             _server.Stop();
             Card.Remove();
             File.Delete(_image);
@@ -143,6 +159,51 @@ namespace WelnoRia.Tests
             _card.DownLoadMngInstance.RegistDevStartDate();
             NMException again = Assert.Throws<NMException>(() => _card.DownLoadMngInstance.RegistDevStartDate());
             Assert.StartsWith("R06101", again.ErrCode);
+        }
+
+        [Fact]
+        public void E8_DownloadedProgramIsSavedOntoTheCardVerifiedAndRecorded()
+        {
+            DownloadItem item = Assign(DownloadItem.DL_type.PROGRAM);
+            _card.DownLoadMngInstance.Download(Worker(), new DoWorkEventArgs(null));
+            Assert.True(_card.IsInsertMapSD());
+            Assert.True(_card.MapSDFreeSpaceCheck().Enough);
+            Assert.True(_card.DownloadTempFreeSpaceCheck().All(d => d.Enough));
+
+            _card.MapSDUpdate(Worker(), new DoWorkEventArgs(null));
+
+            Assert.Equal(Module, File.ReadAllBytes("/:/UPDATE/02000001/F10.102"));
+            Assert.True(File.Exists("/:/UPDATE/02000001/SUB/INFO.TXT"));
+            Assert.Equal(MapSDMng.MapSD_Status.MAPSD_UPD_FINISH, _card.EndStatus);
+            Assert.Equal("01020400", _card.PkgVersionDL);
+            Assert.True(_card.IsFinish());
+            Assert.False(_card.IsNaviInstall());    // saved, not yet installed by the navi
+            Assert.Equal(DownloadPackage.Update_Status.SD_FINISH, item.GetUpdateStatus());
+            Assert.Contains("SD_FINISH", File.ReadAllText(Path.Combine(_card.DownloadFolder, item.SubFolder, "prog0200.status")));
+        }
+
+        [Fact]
+        public void E8_SaveOntoAnUnwritableCardFolderEndsInTheErrorTheUiShows()
+        {
+            Assign(DownloadItem.DL_type.PROGRAM);
+            _card.DownLoadMngInstance.Download(Worker(), new DoWorkEventArgs(null));
+            Directory.CreateDirectory("/:/UPDATE");
+            File.WriteAllText("/:/UPDATE/02000001", "not a folder");
+            int interval = ConfigInfo.MapSDRetryInterval;
+            ConfigInfo.MapSDRetryInterval = 10;
+            try
+            {
+                NMException error = Assert.Throws<NMException>(() => _card.MapSDUpdate(Worker(), new DoWorkEventArgs(null)));
+                Assert.Equal(NmErrCode.R07001, error.ErrCode);
+                Assert.Equal(MapSDMng.MapSD_Status.MAPSD_UPD_ERROR, _card.EndStatus);
+                Assert.Contains("<ENDSTATUS>3</ENDSTATUS>", File.ReadAllText(_card.MapSDFilePath));
+                Assert.False(_card.IsMaxSaveSDError());
+                // the same save failing MapSDRetryCnt (3) times in all is the card's maximum
+                Assert.Throws<NMException>(() => _card.MapSDUpdate(Worker(), new DoWorkEventArgs(null)));
+                Assert.Throws<NMException>(() => _card.MapSDUpdate(Worker(), new DoWorkEventArgs(null)));
+                Assert.True(_card.IsMaxSaveSDError());
+            }
+            finally { ConfigInfo.MapSDRetryInterval = interval; }
         }
     }
 }

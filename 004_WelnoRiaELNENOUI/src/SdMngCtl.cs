@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Diagnostics;
-using nmctl;
 using WelnoRia.ELNENO.Util;
 
 namespace WelnoRia.ELNENO.UI

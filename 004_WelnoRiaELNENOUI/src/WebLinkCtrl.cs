@@ -118,7 +118,6 @@ namespace WelnoRia.ELNENO.UI
             colLink.MinimumWidth = 80;
             colLink.HeaderText = "リンク";
             colLink.DefaultCellStyle.Padding = new Padding(3);                              // セルの空白
-            colLink.LinkBehavior = LinkBehavior.NeverUnderline;                             // セル内テキストのリンク表示のフォント形式
             colLink.ReadOnly = true;
 
             // カラム追加
@@ -127,6 +126,8 @@ namespace WelnoRia.ELNENO.UI
             // lookups and the link-column check on click.
             Dgv_WebLinkLst.Columns.Add(colDetail);
             Dgv_WebLinkLst.Columns.Add(colLink);
+            // Monoでは一覧に追加してから設定する（追加前の設定は例外になる）
+            colLink.LinkBehavior = LinkBehavior.NeverUnderline;                             // セル内テキストのリンク表示のフォント形式
 
             // ソートを全て不可
             foreach (DataGridViewColumn column in Dgv_WebLinkLst.Columns)

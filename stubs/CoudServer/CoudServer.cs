@@ -440,9 +440,10 @@ namespace WelnoRia.Stubs
                 case "change":
                 {
                     if (type == "make" && mine != null) { err = "02120002"; break; }      // already reserved
-                    if (type == "change" && mine == null) { err = "02320001"; break; }    // not reserved
+                    if (type == "change" && mine == null) { err = "02320002"; break; }    // not reserved
                     DateTime from = Parse(Text(request, "res_from"), Minute);
                     from = from.AddMinutes(-from.Minute);
+                    if (from.AddHours(1) <= DateTime.Now) { err = type == "make" ? "02120001" : "02320001"; break; }   // in the past
                     if (dist == null || !Slots(dist, from).Contains(from) || Taken(from, pid) >= slots)
                     {
                         err = type == "make" ? "02120003" : "02320003";                   // the slot is not free

@@ -15,25 +15,15 @@ namespace WelnoRia.Tests
         private const int Port = 18080;
         private static readonly string LaunchDir =
             Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/SAU/Launcher/";
-        private static readonly string ElnenoArgs = LauncherHarness.BinDir + "ELNENO.args";
         private static readonly string NaviArgs = LauncherHarness.BinDir + "Launcher_sv.args";
         private readonly string _dataDir = Path.Combine(Path.GetTempPath(), "coud" + Guid.NewGuid().ToString("N"));
-        private readonly string _fakeElneno;
         private readonly CoudServer _server;
 
         public LauncherTests()
         {
             Directory.CreateDirectory(_dataDir);
             if (Directory.Exists(LaunchDir)) Directory.Delete(LaunchDir, true);
-            File.Delete(ElnenoArgs);
             File.Delete(NaviArgs);
-            // Until ELNENO.exe is built, the Launcher_sv stand-in takes its place to show how it is started.
-            string elneno = LauncherHarness.BinDir + "ELNENO.exe";
-            if (!File.Exists(elneno))
-            {
-                File.Copy(LauncherHarness.BinDir + "Launcher_sv.exe", elneno);
-                _fakeElneno = elneno;
-            }
             _server = new CoudServer(Port, _dataDir);
             _server.Start();
         }
@@ -41,7 +31,6 @@ namespace WelnoRia.Tests
         public void Dispose()
         {
             _server.Stop();
-            if (_fakeElneno != null) File.Delete(_fakeElneno);
             Directory.Delete(_dataDir, true);
         }
 
@@ -59,6 +48,27 @@ namespace WelnoRia.Tests
         private static string[] Run(string arg, out string error, DialogResult answer = DialogResult.OK)
         {
             return LauncherHarness.Create().Execute(arg == null ? new string[0] : new[] { arg }, answer, out error);
+        }
+
+        /// <summary>Whether "ELNENO.exe ivan-fpg" was started (seen in /proc); the program is stopped again.</summary>
+        private static bool ElnenoStarted(int tries = 100)
+        {
+            for (int i = 0; i < tries; i++)
+            {
+                foreach (string dir in Directory.GetDirectories("/proc"))
+                {
+                    string cmdline;
+                    try { cmdline = File.ReadAllText(Path.Combine(dir, "cmdline")).Replace('\0', ' '); }
+                    catch (Exception) { continue; }
+                    if (cmdline.Contains("ELNENO.exe ivan-fpg"))
+                    {
+                        try { System.Diagnostics.Process.GetProcessById(int.Parse(Path.GetFileName(dir))).Kill(); } catch (Exception) { }
+                        return true;
+                    }
+                }
+                Thread.Sleep(50);
+            }
+            return false;
         }
 
         private static string WaitForFile(string path, int tries = 200)
@@ -82,7 +92,7 @@ namespace WelnoRia.Tests
             Assert.Contains("internal=\"0100\"", File.ReadAllText(LaunchDir + "VersionInfo.xml"));
             string saved = File.ReadAllText(LaunchDir + "LauncherSettings.xml");
             Assert.Equal(modified, DateTime.Parse(System.Text.RegularExpressions.Regex.Match(saved, "time=\"([^\"]*)\"").Groups[1].Value).ToUniversalTime());
-            Assert.Contains("ELNENO.exe started with: ivan-fpg", WaitForFile(ElnenoArgs));
+            Assert.True(ElnenoStarted());
         }
 
         [Fact]
@@ -92,8 +102,7 @@ namespace WelnoRia.Tests
             string error;
             Run("-U", out error);
             Assert.Null(error);
-            Assert.NotNull(WaitForFile(ElnenoArgs));
-            File.Delete(ElnenoArgs);
+            Assert.True(ElnenoStarted());
             // The saved file now says maintenance: only a 304 answer makes the Launcher read it.
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             doc.Load(LaunchDir + "VersionInfo.xml");
@@ -105,7 +114,7 @@ namespace WelnoRia.Tests
 
             Assert.Null(error);
             Assert.Equal(new[] { "saved mente" }, dialogs);
-            Assert.Null(WaitForFile(ElnenoArgs, 40));
+            Assert.False(ElnenoStarted(40));
         }
 
         [Fact]
@@ -118,7 +127,7 @@ namespace WelnoRia.Tests
             Assert.Null(error);
             Assert.Single(dialogs);
             Assert.StartsWith("新しいバージョン(0200x)が存在します。", dialogs[0]);
-            Assert.Null(WaitForFile(ElnenoArgs, 40));
+            Assert.False(ElnenoStarted(40));
         }
 
         [Fact]
@@ -130,7 +139,7 @@ namespace WelnoRia.Tests
 
             Assert.Null(error);
             Assert.Equal(new[] { "メンテナンス中です" }, dialogs);
-            Assert.Null(WaitForFile(ElnenoArgs, 40));
+            Assert.False(ElnenoStarted(40));
         }
 
         [Fact]
@@ -154,7 +163,7 @@ namespace WelnoRia.Tests
                 Assert.EndsWith("詳細コード：L03001", dialogs[0]);
                 // the first try and RetryCount (2) retries, each waiting out the 1 s timeout
                 Assert.True(DateTime.UtcNow - start >= TimeSpan.FromSeconds(3));
-                Assert.Null(WaitForFile(ElnenoArgs, 40));
+                Assert.False(ElnenoStarted(40));
             }
             finally { silent.Stop(); }
         }

@@ -26,7 +26,7 @@ namespace WelnoRia.Tests
             File.Delete(_imageB);
         }
 
-        public static void MakeCard(string image, string serial, string extra = "")
+        internal static void MakeCard(string image, string serial, string extra = "")
         {
             Card.Make(image, "AB1234CD", serial, "02000001", "01020304",
                 "-p 10:101 -i 0000011000013000 -a 0000012000013000 -s 00011000,00012000,00000000 " + extra);

@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace WelnoRia.Tests
+{
+    /// <summary>
+    /// Runs a UI test body in an AppDomain set up as ELNENO.exe's own (base folder bin/, its config with the
+    /// server URLs on the test port 18082), so each test gets a fresh program.
+    /// </summary>
+    public static class UiDomain
+    {
+        public const int Port = 18082;
+
+        public static void Run(CrossAppDomainDelegate body)
+        {
+            string config = Path.Combine(Path.GetTempPath(), "ELNENO" + Guid.NewGuid().ToString("N") + ".config");
+            File.WriteAllText(config, File.ReadAllText(LauncherHarness.BinDir + "ELNENO.exe.config").Replace(":8080/", ":" + Port + "/"));
+            AppDomain domain = AppDomain.CreateDomain("ELNENO" + Guid.NewGuid(), null,
+                new AppDomainSetup { ApplicationBase = LauncherHarness.BinDir, ConfigurationFile = config });
+            try { ((Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName)).Run(body); }
+            finally
+            {
+                AppDomain.Unload(domain);
+                File.Delete(config);
+            }
+        }
+    }
+
+    /// <summary>Runs the body in its domain; a failure comes back as an exception the test's domain can read.</summary>
+    public class Runner : MarshalByRefObject
+    {
+        public void Run(CrossAppDomainDelegate body)
+        {
+            try { body(); }
+            catch (Exception ex)
+            {
+                throw new Exception(ex.GetType().Name + ": " + ex.Message + Environment.NewLine + "messages: " + string.Join(" | ", Ui.Messages()) + Environment.NewLine + "open: " + string.Join(", ", Ui.OpenForms().Select(f => f.GetType().Name + ":" + f.Text)) + Environment.NewLine + ex.StackTrace);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Inside that domain: starts the program's main window on its own UI thread, answers each message box
+    /// (OK, or the answer set) and keeps its text, and runs actions on the UI thread.
+    /// </summary>
+    public static class Ui
+    {
+        private static readonly FieldInfo TextField = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic)
+            .GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+        private static readonly List<string> Dialogs = new List<string>();
+        private static Thread _ui;
+        private static volatile bool _watching;
+
+        public static DialogResult Answer = DialogResult.OK;
+        public static Form Main;
+
+        /// <summary>Starts the program: through Program.Main with the arguments, or as Program joins it (Init, then the main window).</summary>
+        public static void Start(string[] programArgs)
+        {
+            _ui = new Thread(() =>
+            {
+                Assembly elneno = typeof(WelnoRia.ELNENO.UI.MainForm).Assembly;
+                if (programArgs != null)
+                {
+                    elneno.GetType("WelnoRia.ELNENO.UI.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static)
+                        .Invoke(null, new object[] { programArgs });
+                }
+                else
+                {
+                    elneno.GetType("WelnoRia.ELNENO.UI.NmuiCtlAcesr").GetMethod("Init").Invoke(null, null);
+                    Application.Run(new WelnoRia.ELNENO.UI.MainForm());
+                }
+            });
+            _ui.SetApartmentState(ApartmentState.STA);
+            _ui.Start();
+            _watching = true;
+            new Thread(Watch) { IsBackground = true }.Start();
+        }
+
+        private static void Watch()
+        {
+            List<Form> answered = new List<Form>();
+            while (_watching)
+            {
+                foreach (Form form in OpenForms())
+                {
+                    if (form is WelnoRia.ELNENO.UI.MainForm) { Main = form; continue; }
+                    if (answered.Contains(form) || !form.IsHandleCreated || !form.Visible || form.GetType() != TextField.DeclaringType) continue;
+                    answered.Add(form);
+                    lock (Dialogs) Dialogs.Add((string)TextField.GetValue(form));
+                    DialogResult answer = Answer;
+                    form.BeginInvoke(new MethodInvoker(() => form.DialogResult = answer));
+                }
+                Thread.Sleep(50);
+            }
+        }
+
+        public static Form[] OpenForms()
+        {
+            try { return Application.OpenForms.Cast<Form>().ToArray(); }
+            catch (InvalidOperationException) { return new Form[0]; }
+        }
+
+        public static string[] Messages()
+        {
+            lock (Dialogs) return Dialogs.ToArray();
+        }
+
+        /// <summary>Waits until the condition, checked on the UI thread, holds.</summary>
+        public static bool WaitUntil(Func<bool> condition, int seconds = 30)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100))
+            {
+                if (Main != null && Main.IsHandleCreated && Do(condition)) return true;
+            }
+            return false;
+        }
+
+        public static T Do<T>(Func<T> action)
+        {
+            return (T)Main.Invoke(action);
+        }
+
+        public static void Do(Action action)
+        {
+            Main.Invoke(action);
+        }
+
+        /// <summary>A control of the main window (or of a dialog) by its designer name.</summary>
+        public static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).FirstOrDefault();
+        }
+
+        /// <summary>Clicks a control as the user does.</summary>
+        public static void Click(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>Closes the main window (as its close box does) and waits for the program to end.</summary>
+        public static bool Close()
+        {
+            if (Main != null && !Main.IsDisposed) Main.BeginInvoke(new MethodInvoker(() => Main.Close()));
+            bool ended = _ui.Join(TimeSpan.FromSeconds(30));
+            _watching = false;
+            return ended;
+        }
+    }
+}

@@ -1,0 +1,147 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using WelnoRia.ELNENO.UI;
+using WelnoRia.Stubs;
+using Xunit;
+
+namespace WelnoRia.Tests
+{
+    /// <summary>Jobs E1-E16 through the real main window and its controls on Xvfb, against the stand-ins.</summary>
+    public class UiTests : IDisposable
+    {
+        private static readonly string Sau = CtlCardTests.Sau;
+        private readonly string _dataDir = Path.Combine(Path.GetTempPath(), "coud" + Guid.NewGuid().ToString("N"));
+        private readonly string _image = Path.Combine(Path.GetTempPath(), "card" + Guid.NewGuid().ToString("N") + ".img");
+        private readonly CoudServer _server;
+
+        public UiTests()
+        {
+            // the run data the stand-in server ships, and the version file the Launcher saved before the start
+            Directory.CreateDirectory(_dataDir);
+            foreach (string file in Directory.GetFiles(LauncherHarness.BinDir + "CoudServerData"))
+                File.Copy(file, Path.Combine(_dataDir, Path.GetFileName(file)));
+            Directory.CreateDirectory(Sau + "/Launcher");
+            File.Copy(LauncherHarness.BinDir + "VersionInfo.xml", Sau + "/Launcher/VersionInfo.xml", true);
+            foreach (string dir in new[] { "/Settings/MapSD", "/Download", "/Temp" })
+                if (Directory.Exists(Sau + dir)) Directory.Delete(Sau + dir, true);
+            CtlCardTests.MakeCard(_image, "00012345");
+            _server = new CoudServer(UiDomain.Port, _dataDir);
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            _server.Stop();
+            Card.Remove();
+            File.Delete(_image);
+            Directory.Delete(_dataDir, true);
+            if (Directory.Exists("/:")) Directory.Delete("/:", true);
+        }
+
+        private static DataGridView UpdateList()
+        {
+            return Ui.Find<DataGridView>(Ui.Main, "Dgv_DwnldLst");
+        }
+
+        [Fact]
+        public void E1_E2_E6_StartOpensTheWindowWithTheCardAndItsUpdateList()
+        {
+            UiDomain.Run(() =>
+            {
+                Ui.Start(new[] { "ivan-fpg" });
+                Assert.True(Ui.WaitUntil(() => UpdateList().Visible && UpdateList().Rows.Count > 0, 90));
+                Assert.Equal("WelnoRia", Ui.Do(() => Ui.Main.Text));
+                Assert.Equal("AB1234CD00012345", Ui.Do(() => Ui.Find<Label>(Ui.Main, "Lbl_SdNickname").Text));
+                Assert.True(File.Exists(Sau + "/Settings/MapSD/AB1234CD00012345_AB1234CD00012345.xml"));
+                Assert.True(Ui.Close());
+            });
+        }
+
+        [Fact]
+        public void E1_WithoutItsArgumentTheProgramExitsSilently()
+        {
+            UiDomain.Run(() =>
+            {
+                typeof(MainForm).Assembly.GetType("WelnoRia.ELNENO.UI.Program")
+                    .GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                    .Invoke(null, new object[] { new[] { "other" } });
+                Assert.Empty(Ui.OpenForms());
+            });
+        }
+
+        private static void StartWithList()
+        {
+            Ui.Start(null);
+            Assert.True(Ui.WaitUntil(() => UpdateList().Visible && UpdateList().Rows.Count > 0, 90));
+        }
+
+        [Fact]
+        public void E7_CheckedProgramIsDownloadedFromTheWindow()
+        {
+            UiDomain.Run(() =>
+            {
+                StartWithList();
+                // Here the download folder lies on the card's drive "/": with the card out, it is not on the map SD card.
+                Card.Remove();
+                Ui.Do(() =>
+                {
+                    foreach (DataGridViewRow row in UpdateList().Rows)
+                        row.Cells[1].Value = row.Cells[2].Value.ToString().StartsWith("プログラム") || row.Index == 0;
+                    Ui.Find<CheckBox>(Ui.Main, "Chk_Dwnld").Checked = true;
+                    Ui.Find<CheckBox>(Ui.Main, "Chk_SdSave").Checked = false;
+                });
+                Ui.Main.BeginInvoke(new MethodInvoker(() => Ui.Click(Ui.Find<Control>(Ui.Main, "Pct_StartBtn"))));
+                Assert.True(Ui.WaitUntil(() => Ui.Messages().Contains(WelnoRia.ELNENO.UI.Properties.Resources.MSGI401), 90),
+                    string.Join("|", Ui.Messages()));
+                Assert.True(Directory.GetFiles(Sau + "/Download/AB1234CD00012345", "prog0400.zip", SearchOption.AllDirectories).Any());
+                Assert.True(Ui.Close());
+            });
+        }
+
+        [Fact]
+        public void E11_WebLinksTabListsTheLinksForTheCardsTarget()
+        {
+            UiDomain.Run(() =>
+            {
+                StartWithList();
+                Ui.Do(() => Ui.Click(Ui.Find<Control>(Ui.Main, "Pct_WebLinkBtn")));
+                DataGridView links = Ui.Do(() => Ui.Find<DataGridView>(Ui.Main, "Dgv_WebLinkLst"));
+                Assert.True(Ui.Do(() => links.Visible));
+                // the group's title row and its links; blank rows pad the rest of the list
+                Assert.Equal(new[] { "サポート情報", "よくある質問", "更新の手順", "" },
+                    Ui.Do(() => links.Rows.Cast<DataGridViewRow>().Take(4).Select(r => (string)r.Cells[0].Value ?? "").ToArray()));
+                Assert.Equal("http://127.0.0.1:8080/support/update.html", Ui.Do(() => (string)links.Rows[2].Tag));
+                Assert.True(Ui.Close());
+            });
+        }
+
+        [Fact]
+        public void E13_VersionWindowOpensFromTheMenuBar()
+        {
+            UiDomain.Run(() =>
+            {
+                StartWithList();
+                Ui.Main.BeginInvoke(new MethodInvoker(() => Ui.Click(Ui.Find<Control>(Ui.Main, "Btn_Version"))));
+                Assert.True(Ui.WaitUntil(() => Ui.OpenForms().Any(f => f is VersionForm && f.Visible)));
+                Form version = Ui.OpenForms().First(f => f is VersionForm);
+                Assert.Equal(WelnoRia.ELNENO.UI.Properties.Resources.Application_Version, (string)version.Invoke(new Func<string>(() => Ui.Find<Label>(version, "Lbl_AplVer").Text)));
+                version.Invoke(new MethodInvoker(version.Close));
+                Assert.True(Ui.Close());
+            });
+        }
+
+        [Fact]
+        public void E16_MenuBarClosesTheProgramAndKeepsTheCardAsTheLastOne()
+        {
+            UiDomain.Run(() =>
+            {
+                StartWithList();
+                Ui.Do(() => Ui.Click(Ui.Find<Control>(Ui.Main, "Btn_Close")));
+                Assert.True(Ui.Close());
+                Assert.Contains("AB1234CD00012345", File.ReadAllText(Sau + "/Settings/ELNENOSettings.xml"));
+            });
+        }
+    }
+}

@@ -39,7 +39,9 @@ namespace WelnoRia.Tests
             try { body(); }
             catch (Exception ex)
             {
-                throw new Exception(ex.GetType().Name + ": " + ex.Message + Environment.NewLine + "messages: " + string.Join(" | ", Ui.Messages()) + Environment.NewLine + "open: " + string.Join(", ", Ui.OpenForms().Select(f => f.GetType().Name + ":" + f.Text)) + Environment.NewLine + ex.StackTrace);
+                string open = string.Join(", ", Ui.OpenForms().Select(f => f.GetType().Name + ":" + f.Text + (f.Visible ? "" : "(hidden)")));
+                Ui.Exit();
+                throw new Exception(ex.GetType().Name + ": " + ex.Message + Environment.NewLine + "messages: " + string.Join(" | ", Ui.Messages()) + Environment.NewLine + "open: " + open + Environment.NewLine + ex.StackTrace);
             }
         }
     }
@@ -131,6 +133,23 @@ namespace WelnoRia.Tests
             Main.Invoke(action);
         }
 
+        /// <summary>Waits for a dialog of the type to show.</summary>
+        public static T WaitForm<T>() where T : Form
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(30); DateTime.Now < end; Thread.Sleep(100))
+            {
+                T form = OpenForms().OfType<T>().FirstOrDefault(f => f.IsHandleCreated && f.Visible);
+                if (form != null) return form;
+            }
+            throw new TimeoutException(typeof(T).Name + " did not show");
+        }
+
+        /// <summary>Clicks a control of the form on the form's thread without waiting (the click may open a dialog).</summary>
+        public static void ClickLater(Form form, string name)
+        {
+            form.BeginInvoke(new MethodInvoker(() => Click(Find<Control>(form, name))));
+        }
+
         /// <summary>A control of the main window (or of a dialog) by its designer name.</summary>
         public static T Find<T>(Control parent, string name) where T : Control
         {
@@ -143,13 +162,24 @@ namespace WelnoRia.Tests
             typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
         }
 
-        /// <summary>Closes the main window (as its close box does) and waits for the program to end.</summary>
+        /// <summary>After a failure: ends the program's message loops so that the domain can be unloaded.</summary>
+        public static void Exit()
+        {
+            if (Main != null && !Main.IsDisposed) Main.BeginInvoke(new MethodInvoker(Application.Exit));
+            if (_ui != null) _ui.Join(TimeSpan.FromSeconds(30));
+            _watching = false;
+        }
+
+        /// <summary>Closes the main window (as its close box does) once its dialogs are gone; true when it closed.</summary>
         public static bool Close()
         {
-            if (Main != null && !Main.IsDisposed) Main.BeginInvoke(new MethodInvoker(() => Main.Close()));
-            bool ended = _ui.Join(TimeSpan.FromSeconds(30));
+            for (int i = 0; i < 100 && OpenForms().Any(f => !(f is WelnoRia.ELNENO.UI.MainForm)); i++) Thread.Sleep(100);
+            Thread.Sleep(200);
+            if (Main != null && !Main.IsDisposed) Main.Invoke(new MethodInvoker(() => Main.Close()));
+            bool closed = Main == null || Main.IsDisposed;
+            if (!_ui.Join(TimeSpan.FromSeconds(10))) Exit();
             _watching = false;
-            return ended;
+            return closed;
         }
     }
 }

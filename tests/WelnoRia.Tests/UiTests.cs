@@ -143,5 +143,88 @@ namespace WelnoRia.Tests
                 Assert.Contains("AB1234CD00012345", File.ReadAllText(Sau + "/Settings/ELNENOSettings.xml"));
             });
         }
+
+        [Fact]
+        public void E3_E4_RegisteredListRenamesRefusingAnEmptyNicknameAndDeletes()
+        {
+            UiDomain.Run(() =>
+            {
+                StartWithList();
+                Ui.ClickLater(Ui.Main, "Btn_SdLst");
+                RegSdLstForm list = Ui.WaitForm<RegSdLstForm>();
+                list.Invoke(new MethodInvoker(() => Ui.Find<ListView>(list, "Lvw_SdLst").Items[0].Selected = true));
+                Ui.ClickLater(list, "Btn_ChgNickname");
+                NicknameChgForm nickname = Ui.WaitForm<NicknameChgForm>();
+                nickname.Invoke(new MethodInvoker(() => Ui.Click(Ui.Find<Control>(nickname, "Btn_OK"))));
+                Assert.Contains(WelnoRia.ELNENO.UI.Properties.Resources.MSGW301, Ui.Messages());
+                nickname.Invoke(new MethodInvoker(() =>
+                {
+                    Ui.Find<TextBox>(nickname, "Txt_NewNickname").Text = "くるま";
+                    Ui.Click(Ui.Find<Control>(nickname, "Btn_OK"));
+                }));
+                Assert.True(File.Exists(Sau + "/Settings/MapSD/AB1234CD00012345_くるま.xml"));
+
+                list.Invoke(new MethodInvoker(() => Ui.Find<ListView>(list, "Lvw_SdLst").Items[0].Selected = true));
+                list.Invoke(new MethodInvoker(() => Ui.Click(Ui.Find<Control>(list, "Btn_DelSd"))));
+                Assert.False(File.Exists(Sau + "/Settings/MapSD/AB1234CD00012345_くるま.xml"));
+                list.Invoke(new MethodInvoker(list.Close));
+                Assert.True(Ui.Close());
+            });
+        }
+
+        [Fact]
+        public void E5_DetachTakesTheCardOff()
+        {
+            UiDomain.Run(() =>
+            {
+                StartWithList();
+                Ui.Do(() => Ui.Click(Ui.Find<Control>(Ui.Main, "Btn_DetachSd")));
+                Assert.Contains(WelnoRia.ELNENO.UI.Properties.Resources.MSGI300, Ui.Messages());
+                Assert.False(new WelnoRia.ELNENO.Util.NmNativeIF().CheckMapSD(Card.Drive));
+                Assert.True(Ui.Close());
+            });
+        }
+
+        [Fact]
+        public void E12_SettingsRefuseAFolderOnTheMapSdMoveTheFoldersAndGoBackToTheDefaults()
+        {
+            UiDomain.Run(() =>
+            {
+                const string root = "/tmp/elneno-settings-test";
+                Directory.CreateDirectory(root);
+                try
+                {
+                    StartWithList();
+                    Ui.ClickLater(Ui.Main, "Btn_Setting");
+                    SettingForm setting = Ui.WaitForm<SettingForm>();
+                    setting.Invoke(new MethodInvoker(() =>
+                    {
+                        Ui.Find<TextBox>(setting, "Txt_DwnldFolder").Text = root;
+                        Ui.Find<TextBox>(setting, "Txt_TmpFolder").Text = root;
+                        Ui.Click(Ui.Find<Control>(setting, "Btn_OK"));
+                    }));
+                    Assert.Contains(string.Format(WelnoRia.ELNENO.UI.Properties.Resources.MSGW206, "ダウンロード先および一時ファイル保存先"), Ui.Messages());
+
+                    // here every folder lies on the card's drive "/": with the card out, the folders are accepted
+                    Card.Remove();
+                    setting.Invoke(new MethodInvoker(() => Ui.Click(Ui.Find<Control>(setting, "Btn_OK"))));
+                    Assert.True(Ui.WaitUntil(() => !setting.Visible));
+                    Assert.Contains("path=\"" + root + "\"", File.ReadAllText(Sau + "/Settings/ELNENOSettings.xml"));
+
+                    Ui.ClickLater(Ui.Main, "Btn_Setting");
+                    setting = Ui.WaitForm<SettingForm>();
+                    setting.Invoke(new MethodInvoker(() =>
+                    {
+                        Ui.Click(Ui.Find<Control>(setting, "Btn_SetDwnldDefaultPath"));
+                        Ui.Click(Ui.Find<Control>(setting, "Btn_SetTempDefaultPath"));
+                        Ui.Click(Ui.Find<Control>(setting, "Btn_OK"));
+                    }));
+                    Assert.True(Ui.WaitUntil(() => !setting.Visible));
+                    Assert.DoesNotContain(root, File.ReadAllText(Sau + "/Settings/ELNENOSettings.xml"));
+                    Assert.True(Ui.Close());
+                }
+                finally { Directory.Delete(root, true); }
+            });
+        }
     }
 }

@@ -16,10 +16,13 @@ namespace WelnoRia.Tests
     {
         public const int Port = 18082;
 
-        public static void Run(CrossAppDomainDelegate body)
+        /// <param name="serverCongested">the program's own debug switch SrvConfusion: the download manager answers "congested"</param>
+        public static void Run(CrossAppDomainDelegate body, bool serverCongested = false)
         {
             string config = Path.Combine(Path.GetTempPath(), "ELNENO" + Guid.NewGuid().ToString("N") + ".config");
-            File.WriteAllText(config, File.ReadAllText(LauncherHarness.BinDir + "ELNENO.exe.config").Replace(":8080/", ":" + Port + "/"));
+            string text = File.ReadAllText(LauncherHarness.BinDir + "ELNENO.exe.config").Replace(":8080/", ":" + Port + "/");
+            if (serverCongested) text = text.Replace("key=\"SrvConfusion\" value=\"false\"", "key=\"SrvConfusion\" value=\"true\"");
+            File.WriteAllText(config, text);
             AppDomain domain = AppDomain.CreateDomain("ELNENO" + Guid.NewGuid(), null,
                 new AppDomainSetup { ApplicationBase = LauncherHarness.BinDir, ConfigurationFile = config });
             try { ((Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName)).Run(body); }
@@ -148,6 +151,22 @@ namespace WelnoRia.Tests
         public static void ClickLater(Form form, string name)
         {
             form.BeginInvoke(new MethodInvoker(() => Click(Find<Control>(form, name))));
+        }
+
+        /// <summary>Clicks a calendar picture of the reservation pane on the cell of the date (its click handler reads the mouse position).</summary>
+        public static bool ClickCell(Control pane, string picture, string cells, DateTime date)
+        {
+            foreach (object cell in (Array)pane.GetType().GetField(cells, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pane))
+            {
+                Type type = cell.GetType();
+                object coord = type.GetProperty("Coord").GetValue(cell);
+                if ((DateTime)type.GetProperty("Date_time").GetValue(cell) != date || !(bool)type.GetProperty("B_enable").GetValue(cell)) continue;
+                int x = (int)coord.GetType().GetProperty("X").GetValue(coord), y = (int)coord.GetType().GetProperty("Y").GetValue(coord);
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(Find<Control>(pane, picture), new object[] { new MouseEventArgs(MouseButtons.Left, 1, x + 2, y + 2, 0) });
+                return true;
+            }
+            return false;
         }
 
         /// <summary>A control of the main window (or of a dialog) by its designer name.</summary>

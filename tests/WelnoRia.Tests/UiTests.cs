@@ -226,5 +226,37 @@ namespace WelnoRia.Tests
                 finally { Directory.Delete(root, true); }
             });
         }
+
+        [Fact]
+        public void E9_CongestedDownloadLeadsToTheReservationMonthAndDayViewsAndAReservation()
+        {
+            UiDomain.Run(() =>
+            {
+                StartWithList();
+                Card.Remove();
+                Ui.Do(() =>
+                {
+                    foreach (DataGridViewRow row in UpdateList().Rows)
+                        row.Cells[1].Value = row.Cells[2].Value != null && row.Cells[2].Value.ToString().Contains("地図");
+                    Ui.Find<CheckBox>(Ui.Main, "Chk_Dwnld").Checked = true;
+                    Ui.Find<CheckBox>(Ui.Main, "Chk_SdSave").Checked = false;
+                });
+                Ui.ClickLater(Ui.Main, "Pct_StartBtn");
+                Control reservation = Ui.Do(() => Ui.Find<Control>(Ui.Main, "DwnldRsvCtrl"));
+                Assert.True(Ui.WaitUntil(() => reservation.Visible && Ui.Find<Control>(reservation, "Pnl_Month").Visible, 90), "month view");
+                Assert.Contains(WelnoRia.ELNENO.UI.Properties.Resources.MSGQ406, Ui.Messages());
+
+                DateTime day = DateTime.Today.AddDays(1);
+                Assert.True(Ui.Do(() => Ui.ClickCell(reservation, "Pct_MCalender", "_Mcldr_cells", day)));
+                Assert.True(Ui.WaitUntil(() => Ui.Find<Control>(reservation, "Pnl_Day").Visible), "day view");
+                reservation.BeginInvoke(new MethodInvoker(() => Ui.ClickCell(reservation, "Pct_DPCalender", "_DPcldr_cells", day.AddHours(14))));
+                DwnldRsvForm confirm = Ui.WaitForm<DwnldRsvForm>();
+                confirm.Invoke(new MethodInvoker(() => Ui.Click(Ui.Find<Control>(confirm, "Btn_OK"))));
+                Assert.True(Ui.WaitUntil(() => !reservation.Visible && UpdateList().Visible, 60), "back to the list");
+                Assert.Equal(day.AddHours(14), Ui.Do(() => WelnoRia.ELNENO.Ctl.MapSDMng.GetInstance().CurrentMapSD.DownLoadMngInstance.DownloadListInstance
+                    .SelectMany(i => i.PkgCollection).Single(p => p.PackageType == WelnoRia.ELNENO.Ctl.DownloadPackage.Package_type.MAP).ReservedFrom));
+                Assert.True(Ui.Close());
+            }, serverCongested: true);
+        }
     }
 }

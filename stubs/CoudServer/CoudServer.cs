@@ -499,9 +499,10 @@ namespace WelnoRia.Stubs
                 body.ForEach(a => a());
         }
 
-        private readonly HashSet<string> _startDates = new HashSet<string>();
+        private readonly Dictionary<string, string> _startDates = new Dictionary<string, string>();
 
-        // opcon.lmgr: the device start date is kept per PID, once (a registered device is refused);
+        // opcon.lmgr: the device start dates are kept per PID; registering the same dates again is fine,
+        // other dates for a registered device are refused (OL001E, start date changed);
         // no licence is ever held (unpaid), so the list is empty and a licence update is refused.
         private string Opcon(string api, string pid, Dictionary<string, string> form)
         {
@@ -510,8 +511,11 @@ namespace WelnoRia.Stubs
                 case "registDevStartDate":
                     if (!form.ContainsKey("activateDate"))
                         return "<RESPONSE><RESULT>NG</RESULT><ERROR_CODE>PARAM</ERROR_CODE></RESPONSE>";
-                    if (!_startDates.Add(pid))
-                        return "<RESPONSE><RESULT>NG</RESULT><ERROR_CODE>REGISTERED</ERROR_CODE></RESPONSE>";
+                    string dates = string.Join(",", form.Where(f => f.Key.EndsWith("Date")).OrderBy(f => f.Key).Select(f => f.Value));
+                    string registered;
+                    if (_startDates.TryGetValue(pid, out registered) && registered != dates)
+                        return "<RESPONSE><RESULT>NG</RESULT><ERROR_CODE>OL001E</ERROR_CODE></RESPONSE>";
+                    _startDates[pid] = dates;
                     return "<RESPONSE><RESULT>OK</RESULT></RESPONSE>";
                 case "getLicenceList":
                     return "<RESPONSE><RESULT>OK</RESULT></RESPONSE>";

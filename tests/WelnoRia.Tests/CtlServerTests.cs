@@ -154,11 +154,17 @@ namespace WelnoRia.Tests
         }
 
         [Fact]
-        public void E15_DeviceStartDateIsRegisteredOnce()
+        public void E15_DeviceStartDatesAreRegisteredAndAChangeIsRefused()
         {
             _card.DownLoadMngInstance.RegistDevStartDate();
-            NMException again = Assert.Throws<NMException>(() => _card.DownLoadMngInstance.RegistDevStartDate());
-            Assert.StartsWith("R06101", again.ErrCode);
+            _card.DownLoadMngInstance.RegistDevStartDate();     // the same dates again
+
+            CtlCardTests.MakeCard(_image, "00012345", "-m 20120301,20130301,20140301,20120401,20120402,20130501");
+            MapSDMng.GetInstance().MapSDSearch();
+            MapSDMng.GetInstance().GetCurrentMapSD("AB1234CD00012345");
+            NMException changed = Assert.Throws<NMException>(() => MapSDMng.GetInstance().CurrentMapSD.DownLoadMngInstance.RegistDevStartDate());
+            Assert.StartsWith("R06101", changed.ErrCode);
+            Assert.Equal("OL001E", changed.ServerErrCode);
         }
 
         [Fact]

@@ -258,5 +258,39 @@ namespace WelnoRia.Tests
                 Assert.True(Ui.Close());
             }, serverCongested: true);
         }
+
+        [Fact]
+        public void E10_ReservedTimeAsksAndStartsTheDownload()
+        {
+            // the card was registered before; now it is out (its download folder then is not on the map SD card)
+            WelnoRia.ELNENO.Ctl.MapSDMng.GetInstance().MapSDSearch();
+            Card.Remove();
+            UiDomain.Run(() =>
+            {
+                WelnoRia.ELNENO.Srv.ValroTiaDlMgrIF dlmgr = new WelnoRia.ELNENO.Srv.ValroTiaDlMgrIF();
+                dlmgr.Initialize("AB1234CD00012345");
+                dlmgr.RegMyReserve(new WelnoRia.ELNENO.Srv.ReqMyReserve { Pid = "AB1234CD00012345", DisKind = "0", DataDetail = "0000013000013000",
+                    MapSize = "16384", StrSize = "0", Mbps = "12", ResFrom = DateTime.Now.ToString("yyyy/MM/dd HH:00") });
+
+                Ui.Start(null);
+                Assert.True(Ui.WaitUntil(() => Ui.Messages().Contains(WelnoRia.ELNENO.UI.Properties.Resources.MSGQ703), 90));
+                // the reserved map's download starts and stops at the licence, which the stand-in refuses
+                Assert.True(Ui.WaitUntil(() => Ui.Messages().Any(m => m.StartsWith("ダウンロードできませんでした。") && m.Contains("[R01008")), 90));
+                Assert.True(Ui.Close());
+            });
+        }
+
+        [Fact]
+        public void E14_HelpOpensThroughTheSystemOrWarns()
+        {
+            UiDomain.Run(() =>
+            {
+                StartWithList();
+                Ui.Do(() => Ui.Click(Ui.Find<Control>(Ui.Main, "Btn_Help")));
+                // no help file and no desktop opener here: the program warns
+                Assert.Contains(WelnoRia.ELNENO.UI.Properties.Resources.MSGW200, Ui.Messages());
+                Assert.True(Ui.Close());
+            });
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 using WelnoRia.ELNENO.Ctl;
 using WelnoRia.ELNENO.Util;
@@ -10,64 +9,45 @@ namespace WelnoRia.ELNENO.UI
     /// <summary>
     /// メイン画面（SD管理、タブ、各ペイン、設定メニューを配置し、イベントを中継する）
     /// </summary>
-    public class MainForm : Form
+    public partial class MainForm : Form
     {
         #region メンバ変数
-        private SdMngCtl _sdMngCtl = new SdMngCtl();
-        private TabCtrl _tabCtrl = new TabCtrl();
-        private UpdateFrmSvrCtrl _updateFrmSvrCtrl = new UpdateFrmSvrCtrl();
-        private WebLinkCtrl _webLinkCtrl = new WebLinkCtrl();
-        private DwnldRsvCtrl _dwnldRsvCtrl = new DwnldRsvCtrl();
-        private SettingMenuCtrl _settingMenuCtrl = new SettingMenuCtrl();
         private bool _busy = false;                 // ダウンロード・SD保存中
         #endregion
 
         #region コンストラクタ
         public MainForm()
         {
-            this.Text = Resources.Application_Name;
-            this.Icon = Resources.apl_ico;
-            this.BackgroundImage = Resources.B003a;
-            this.ClientSize = new Size(810, 480);
-            this.FormBorderStyle = FormBorderStyle.FixedSingle;
-            this.MaximizeBox = false;
-            this.StartPosition = FormStartPosition.CenterScreen;
+            InitializeComponent();
 
-            _sdMngCtl.Location = new Point(0, 0);
-            _tabCtrl.Location = new Point(195, 0);
-            _updateFrmSvrCtrl.Location = new Point(195, 0);
-            _webLinkCtrl.Location = new Point(195, 0);
-            _dwnldRsvCtrl.Location = new Point(195, 0);
-            _settingMenuCtrl.Location = new Point(0, 418);
-            // タブは各ペインの前面
-            this.Controls.AddRange(new Control[] { _tabCtrl, _updateFrmSvrCtrl, _webLinkCtrl, _dwnldRsvCtrl, _sdMngCtl, _settingMenuCtrl });
-
-            _tabCtrl._ClickUpdate += TabCtrl_ClickUpdate;
-            _tabCtrl._ClickWebLink += TabCtrl_ClickWebLink;
-            _sdMngCtl._NotifyChangeCurrentSd += SdMngCtl_NotifyChangeCurrentSd;
-            _settingMenuCtrl._NotifyCloseBtnClick += (sender, e) => this.Close();
-            _settingMenuCtrl._NotifySettingClick += (sender, e) => ShowUpdatePane(true);
-            _updateFrmSvrCtrl._NotifyStartDwnldSdSave += UpdateFrmSvrCtrl_NotifyStartDwnldSdSave;
-            _updateFrmSvrCtrl._NotifyCompleteDwnldSdSave += UpdateFrmSvrCtrl_NotifyCompleteDwnldSdSave;
-            _updateFrmSvrCtrl._ChgDwnldRsvPnl += UpdateFrmSvrCtrl_ChgDwnldRsvPnl;
-            _dwnldRsvCtrl._DwnldRsvEvent += DwnldRsvCtrl_DwnldRsvEvent;
+            Tab_Ctrl._ClickUpdate += TabCtrl_ClickUpdate;
+            Tab_Ctrl._ClickWebLink += TabCtrl_ClickWebLink;
+            SdMng_Ctrl._NotifyChangeCurrentSd += SdMngCtl_NotifyChangeCurrentSd;
+            SettingMenu_Ctrl._NotifyCloseBtnClick += (sender, e) => this.Close();
+            SettingMenu_Ctrl._NotifySettingClick += (sender, e) => ShowUpdatePane(true);
+            UpdateFrmSvr_Ctrl._NotifyStartDwnldSdSave += UpdateFrmSvrCtrl_NotifyStartDwnldSdSave;
+            UpdateFrmSvr_Ctrl._NotifyCompleteDwnldSdSave += UpdateFrmSvrCtrl_NotifyCompleteDwnldSdSave;
+            UpdateFrmSvr_Ctrl._ChgDwnldRsvPnl += UpdateFrmSvrCtrl_ChgDwnldRsvPnl;
+            DwnldRsv_Ctrl._DwnldRsvEvent += DwnldRsvCtrl_DwnldRsvEvent;
             DwnldRsvTimer._TimerEvent += DwnldRsvTimer_TimerEvent;
 
-            _sdMngCtl.InitPane();
-            _tabCtrl.SetProcess(TabCtrl.Process.NOSD_INIT);
+            SdMng_Ctrl.InitPane();
+            Tab_Ctrl.SetProcess(TabCtrl.Process.NOSD_INIT);
             HidePanes();
-
-            this.Shown += (sender, e) => _sdMngCtl.StartUpSd();
-            this.FormClosing += MainForm_FormClosing;
         }
         #endregion
+
+        private void MainForm_Shown(object sender, EventArgs e)
+        {
+            SdMng_Ctrl.StartUpSd();
+        }
 
         #region ペイン制御
         private void HidePanes()
         {
-            _updateFrmSvrCtrl.Hide();
-            _webLinkCtrl.Hide();
-            _dwnldRsvCtrl.Hide();
+            UpdateFrmSvr_Ctrl.Hide();
+            WebLink_Ctrl.Hide();
+            DwnldRsv_Ctrl.Hide();
         }
 
         /// <summary>
@@ -75,16 +55,16 @@ namespace WelnoRia.ELNENO.UI
         /// </summary>
         private void ShowUpdatePane(bool reload)
         {
-            _tabCtrl.SetProcess(TabCtrl.Process.UPDATE_INIT);
-            _webLinkCtrl.Hide();
-            _dwnldRsvCtrl.Hide();
+            Tab_Ctrl.SetProcess(TabCtrl.Process.UPDATE_INIT);
+            WebLink_Ctrl.Hide();
+            DwnldRsv_Ctrl.Hide();
             if (reload)
             {
-                _updateFrmSvrCtrl.Show();
+                UpdateFrmSvr_Ctrl.Show();
             }
             else
             {
-                _updateFrmSvrCtrl.Reshow();
+                UpdateFrmSvr_Ctrl.Reshow();
             }
         }
 
@@ -95,18 +75,18 @@ namespace WelnoRia.ELNENO.UI
 
         private void TabCtrl_ClickWebLink(object sender, EventArgs e)
         {
-            _tabCtrl.SetProcess(TabCtrl.Process.WEBLINK_INIT);
-            _updateFrmSvrCtrl.Hide();
-            _dwnldRsvCtrl.Hide();
-            _webLinkCtrl.Show();
-            _webLinkCtrl.UpdateWebLinkLst();
+            Tab_Ctrl.SetProcess(TabCtrl.Process.WEBLINK_INIT);
+            UpdateFrmSvr_Ctrl.Hide();
+            DwnldRsv_Ctrl.Hide();
+            WebLink_Ctrl.Show();
+            WebLink_Ctrl.UpdateWebLinkLst();
         }
 
         private void SdMngCtl_NotifyChangeCurrentSd(object sender, EventArgs e)
         {
             if (NmuiCtlAcesr.CurrentSd == null)
             {
-                _tabCtrl.SetProcess(TabCtrl.Process.NOSD_INIT);
+                Tab_Ctrl.SetProcess(TabCtrl.Process.NOSD_INIT);
                 HidePanes();
                 DwnldRsvTimer.Stop();
                 return;
@@ -119,27 +99,27 @@ namespace WelnoRia.ELNENO.UI
         private void UpdateFrmSvrCtrl_NotifyStartDwnldSdSave(object sender, EventArgs e)
         {
             _busy = true;
-            _tabCtrl.SetProcess(TabCtrl.Process.UPDATE_PROCESSING);
-            _sdMngCtl.HideAllBtn();
-            _settingMenuCtrl.HideBtn();
+            Tab_Ctrl.SetProcess(TabCtrl.Process.UPDATE_PROCESSING);
+            SdMng_Ctrl.HideAllBtn();
+            SettingMenu_Ctrl.HideBtn();
         }
 
         private void UpdateFrmSvrCtrl_NotifyCompleteDwnldSdSave(object sender, CompleteEventArgs e)
         {
             _busy = false;
-            _tabCtrl.SetProcess(TabCtrl.Process.UPDATE_INIT);
-            _sdMngCtl.ShowBtn();
-            _settingMenuCtrl.ShowBtn();
-            _settingMenuCtrl.UpdateSettingCaptionLbl(Resources.LBL200);
+            Tab_Ctrl.SetProcess(TabCtrl.Process.UPDATE_INIT);
+            SdMng_Ctrl.ShowBtn();
+            SettingMenu_Ctrl.ShowBtn();
+            SettingMenu_Ctrl.UpdateSettingCaptionLbl(Resources.LBL200);
             ArmRsvTimer(false);
         }
 
         private void UpdateFrmSvrCtrl_ChgDwnldRsvPnl(object sender, EventArgs e)
         {
-            if (_dwnldRsvCtrl.ShowMonth())
+            if (DwnldRsv_Ctrl.ShowMonth())
             {
-                _updateFrmSvrCtrl.Hide();
-                _tabCtrl.SetProcess(TabCtrl.Process.DWNLDRSV_INIT);
+                UpdateFrmSvr_Ctrl.Hide();
+                Tab_Ctrl.SetProcess(TabCtrl.Process.DWNLDRSV_INIT);
             }
         }
 
@@ -192,7 +172,7 @@ namespace WelnoRia.ELNENO.UI
                     DwnldRsvTimer.Stop();
                     if (atChange && !_busy)
                     {
-                        _updateFrmSvrCtrl.AskAutoDownloadStart();
+                        UpdateFrmSvr_Ctrl.AskAutoDownloadStart();
                     }
                     break;
                 default:
@@ -214,7 +194,7 @@ namespace WelnoRia.ELNENO.UI
                 return;
             }
             // 処理中（ダウンロード・SD保存、予約・WEBリンク画面表示中）は時間をおいて再確認
-            if (AutoDwnldLocker.BLock || _busy || TabCtrl.Process.UPDATE_INIT != _tabCtrl.CurrentProcess)
+            if (AutoDwnldLocker.BLock || _busy || TabCtrl.Process.UPDATE_INIT != Tab_Ctrl.CurrentProcess)
             {
                 if (DwnldRsvTimer.RetryCnt < ConfigInfo.AutoDwnldChkCnt)
                 {
@@ -228,7 +208,7 @@ namespace WelnoRia.ELNENO.UI
             }
             DwnldRsvTimer.Stop();
             ShowUpdatePane(true);
-            NmuiIdleTaskManager.Enqueue(() => _updateFrmSvrCtrl.AutoDownloadStart());
+            NmuiIdleTaskManager.Enqueue(() => UpdateFrmSvr_Ctrl.AutoDownloadStart());
         }
         #endregion
 

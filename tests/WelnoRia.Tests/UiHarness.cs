@@ -28,7 +28,10 @@ namespace WelnoRia.Tests
             try { ((Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName)).Run(body); }
             finally
             {
-                AppDomain.Unload(domain);
+                // A program whose message loop did not end would block the unload: it is given a while, then left.
+                Thread unload = new Thread(() => { try { AppDomain.Unload(domain); } catch (Exception) { } }) { IsBackground = true };
+                unload.Start();
+                unload.Join(TimeSpan.FromSeconds(20));
                 File.Delete(config);
             }
         }
@@ -81,6 +84,7 @@ namespace WelnoRia.Tests
                     Application.Run(new WelnoRia.ELNENO.UI.MainForm());
                 }
             });
+            _ui.IsBackground = true;
             _ui.SetApartmentState(ApartmentState.STA);
             _ui.Start();
             _watching = true;

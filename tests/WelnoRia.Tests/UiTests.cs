@@ -242,7 +242,7 @@ namespace WelnoRia.Tests
                     Ui.Find<CheckBox>(Ui.Main, "Chk_SdSave").Checked = false;
                 });
                 Ui.ClickLater(Ui.Main, "Pct_StartBtn");
-                Control reservation = Ui.Do(() => Ui.Find<Control>(Ui.Main, "DwnldRsvCtrl"));
+                Control reservation = Ui.Do(() => Ui.Find<Control>(Ui.Main, "DwnldRsv_Ctrl"));
                 Assert.True(Ui.WaitUntil(() => reservation.Visible && Ui.Find<Control>(reservation, "Pnl_Month").Visible, 90), "month view");
                 Assert.Contains(WelnoRia.ELNENO.UI.Properties.Resources.MSGQ406, Ui.Messages());
 

@@ -355,7 +355,7 @@ namespace WelnoRia.Stubs
         {
             XmlElement[] dlmgr = Catalogue("/catalogue/dlmgr");
             int slots = dlmgr.Length == 0 ? 0 : int.Parse(dlmgr[0].GetAttribute("slots"));
-            XmlElement[] dists = Catalogue("/catalogue/dlmgr/distribution");
+            XmlElement[] dists = dlmgr.Length == 0 ? new XmlElement[0] : dlmgr[0].SelectNodes("distribution").Cast<XmlElement>().ToArray();
             XmlElement dist = dists.FirstOrDefault(d => d.GetAttribute("dis_kind") == Text(request, "dis_kind"));
             string pid = Text(request, "pid");
             Reservation mine;

@@ -287,7 +287,7 @@ namespace WelnoRia.Tests
             {
                 StartWithList();
                 Ui.Do(() => Ui.Click(Ui.Find<Control>(Ui.Main, "Btn_Help")));
-                // no help file and no desktop opener here: the program warns
+                // no desktop opener here to open the help file with: the program warns
                 Assert.Contains(WelnoRia.ELNENO.UI.Properties.Resources.MSGW200, Ui.Messages());
                 Assert.True(Ui.Close());
             });

@@ -18,13 +18,31 @@ namespace WelnoRia.Tests
         [Fact]
         public void NmlogWritesTheAreaTagAndMessageAfterInitialize()
         {
-            // The first Initialize in the process sets the folder (the program's own start may have done it).
-            NMLOG.Initialize(_dir);
-            NMLOG.WriteLog(NMLOG.LOGTYPE.LOGTYPE_ERROR, NMLOG.FUNCTYPE.COMNISRV, "送信失敗 {0}", "R01010");
+            // NMLOG sets its logger up once a process (LogBaseDirectory) and once a domain: a domain of its own, with
+            // the variable unset while it runs, starts logging afresh into this test's folder whatever ran before.
+            string before = Environment.GetEnvironmentVariable("LogBaseDirectory");
+            Environment.SetEnvironmentVariable("LogBaseDirectory", null);
+            AppDomain domain = AppDomain.CreateDomain("Nmlog" + Guid.NewGuid(), null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("LogFolder", _dir);
+                domain.DoCallBack(InitializeAndWriteLog);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Environment.SetEnvironmentVariable("LogBaseDirectory", before);
+            }
 
-            string log = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("LogBaseDirectory"), "ELNENO.log"));
+            string log = File.ReadAllText(Path.Combine(_dir, "ELNENO.log"));
             Assert.Contains("ERROR", log);
-            Assert.Contains("UtilTests\tNmlogWritesTheAreaTagAndMessageAfterInitialize\t[SVR]\t送信失敗 R01010", log);
+            Assert.Contains("UtilTests\tInitializeAndWriteLog\t[SVR]\t送信失敗 R01010", log);
+        }
+
+        private static void InitializeAndWriteLog()
+        {
+            NMLOG.Initialize((string)AppDomain.CurrentDomain.GetData("LogFolder"));
+            NMLOG.WriteLog(NMLOG.LOGTYPE.LOGTYPE_ERROR, NMLOG.FUNCTYPE.COMNISRV, "送信失敗 {0}", "R01010");
         }
 
         [Fact]

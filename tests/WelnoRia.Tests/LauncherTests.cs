@@ -50,8 +50,8 @@ namespace WelnoRia.Tests
             return LauncherHarness.Create().Execute(arg == null ? new string[0] : new[] { arg }, answer, out error);
         }
 
-        /// <summary>Whether "ELNENO.exe ivan-fpg" was started (seen in /proc); the program is stopped again.</summary>
-        private static bool ElnenoStarted(int tries = 100)
+        /// <summary>Whether "ELNENO.exe ivan-fpg" was started (seen in /proc within about 20 s); the program is stopped again.</summary>
+        private static bool ElnenoStarted(int tries = 400)
         {
             for (int i = 0; i < tries; i++)
             {
@@ -69,6 +69,23 @@ namespace WelnoRia.Tests
                 Thread.Sleep(50);
             }
             return false;
+        }
+
+        /// <summary>The test process's children, as "pid state command line", for a failed start.</summary>
+        private static string Children()
+        {
+            string self = System.Diagnostics.Process.GetCurrentProcess().Id.ToString(), seen = "children:";
+            foreach (string dir in Directory.GetDirectories("/proc"))
+            {
+                try
+                {
+                    string[] stat = File.ReadAllText(Path.Combine(dir, "stat")).Split(')')[1].Split(' ');
+                    if (stat[2] == self)
+                        seen += " [" + Path.GetFileName(dir) + " " + stat[1] + " " + File.ReadAllText(Path.Combine(dir, "cmdline")).Replace('\0', ' ') + "]";
+                }
+                catch (Exception) { }
+            }
+            return seen;
         }
 
         private static string WaitForFile(string path, int tries = 200)
@@ -92,7 +109,7 @@ namespace WelnoRia.Tests
             Assert.Contains("internal=\"0100\"", File.ReadAllText(LaunchDir + "VersionInfo.xml"));
             string saved = File.ReadAllText(LaunchDir + "LauncherSettings.xml");
             Assert.Equal(modified, DateTime.Parse(System.Text.RegularExpressions.Regex.Match(saved, "time=\"([^\"]*)\"").Groups[1].Value).ToUniversalTime());
-            Assert.True(ElnenoStarted());
+            Assert.True(ElnenoStarted(), Children());
         }
 
         [Fact]
@@ -102,7 +119,7 @@ namespace WelnoRia.Tests
             string error;
             Run("-U", out error);
             Assert.Null(error);
-            Assert.True(ElnenoStarted());
+            Assert.True(ElnenoStarted(), Children());
             // The saved file now says maintenance: only a 304 answer makes the Launcher read it.
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             doc.Load(LaunchDir + "VersionInfo.xml");

@@ -85,8 +85,8 @@ namespace WelnoRia.ELNENO.UI    //WelnoRia.ELNENO.UI
         {
             get
             {
-                // This requires a current SD.
-                return CurrentSd.DownLoadMngInstance.DownloadListInstance;
+                // Without a current SD there is no list; callers check for null.
+                return CurrentSd == null ? null : CurrentSd.DownLoadMngInstance.DownloadListInstance;
             }
         }
 

@@ -47,7 +47,7 @@ namespace WelnoRia.Tests
             {
                 string open = string.Join(", ", Ui.OpenForms().Select(f => f.GetType().Name + ":" + f.Text + (f.Visible ? "" : "(hidden)")));
                 Ui.Exit();
-                throw new Exception(ex.GetType().Name + ": " + ex.Message + Environment.NewLine + "messages: " + string.Join(" | ", Ui.Messages()) + Environment.NewLine + "open: " + open + Environment.NewLine + ex.StackTrace);
+                throw new Exception(ex + Environment.NewLine + "messages: " + string.Join(" | ", Ui.Messages()) + Environment.NewLine + "open: " + open);
             }
         }
     }

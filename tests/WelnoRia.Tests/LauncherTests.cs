@@ -32,6 +32,8 @@ namespace WelnoRia.Tests
         {
             _server.Stop();
             Directory.Delete(_dataDir, true);
+            // leaves no test version file (its notices) or saved date behind for a later run of the Launcher
+            if (Directory.Exists(LaunchDir)) Directory.Delete(LaunchDir, true);
         }
 
         private void ServeVersion(string internalVersion, string menteU, string messageU, DateTime modified)

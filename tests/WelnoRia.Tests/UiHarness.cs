@@ -98,7 +98,7 @@ namespace WelnoRia.Tests
             {
                 foreach (Form form in OpenForms())
                 {
-                    if (form is WelnoRia.ELNENO.UI.MainForm) { Main = form; continue; }
+                    if (form is WelnoRia.ELNENO.UI.MainForm) { if (Ready(form)) Main = form; continue; }
                     if (answered.Contains(form) || !form.IsHandleCreated || !form.Visible || form.GetType() != TextField.DeclaringType) continue;
                     answered.Add(form);
                     lock (Dialogs) Dialogs.Add((string)TextField.GetValue(form));
@@ -113,6 +113,16 @@ namespace WelnoRia.Tests
         {
             try { return Application.OpenForms.Cast<Form>().ToArray(); }
             catch (InvalidOperationException) { return new Form[0]; }
+        }
+
+        /// <summary>
+        /// Whether the form's handle exists and Mono has recorded its UI thread: Mono records that thread only
+        /// after the handle shows as created, and until then Invoke runs the action on the caller's thread,
+        /// beside the UI thread that is still loading the form.
+        /// </summary>
+        private static bool Ready(Form form)
+        {
+            return form.IsHandleCreated && form.InvokeRequired;
         }
 
         public static string[] Messages()
@@ -145,7 +155,7 @@ namespace WelnoRia.Tests
         {
             for (DateTime end = DateTime.Now.AddSeconds(30); DateTime.Now < end; Thread.Sleep(100))
             {
-                T form = OpenForms().OfType<T>().FirstOrDefault(f => f.IsHandleCreated && f.Visible);
+                T form = OpenForms().OfType<T>().FirstOrDefault(f => Ready(f) && f.Visible);
                 if (form != null) return form;
             }
             throw new TimeoutException(typeof(T).Name + " did not show");

@@ -16,14 +16,22 @@ namespace WelnoRia.Tests
 
         public CtlCardTests()
         {
-            if (Directory.Exists(Sau + "/Settings/MapSD")) Directory.Delete(Sau + "/Settings/MapSD", true);
+            Clear("/Settings/MapSD");
         }
 
         public void Dispose()
         {
+            Clear("/Settings/MapSD");
             Card.Remove();
             File.Delete(_imageA);
             File.Delete(_imageB);
+        }
+
+        // The tests leave under \SAU none of the folders they make or fill: a later run of the program starts as a user's would.
+        internal static void Clear(params string[] dirs)
+        {
+            foreach (string dir in dirs)
+                if (Directory.Exists(Sau + dir)) Directory.Delete(Sau + dir, true);
         }
 
         internal static void MakeCard(string image, string serial, string extra = "")

@@ -30,7 +30,7 @@ namespace WelnoRia.Tests
                 " res_from=\"2000/01/01 00\" res_to=\"2099/01/01 00\" dis_from=\"2000/01/01 00\" dis_to=\"2099/01/01 00\"/></dlmgr></catalogue>");
             _server = new CoudServer(18081, _dataDir);
             _server.Start();
-            if (Directory.Exists(CtlCardTests.Sau + "/Settings/MapSD")) Directory.Delete(CtlCardTests.Sau + "/Settings/MapSD", true);
+            CtlCardTests.Clear("/Settings/MapSD");
             CtlCardTests.MakeCard(_image, "00012345");
             MapSDMng mng = MapSDMng.GetInstance();
             mng.MapSDSearch();
@@ -56,6 +56,8 @@ namespace WelnoRia.Tests
         public void Dispose()
         {
             if (Directory.Exists("/:")) Directory.Delete("/:", true);
+            if (Directory.Exists(_card.DownloadFolder)) Directory.Delete(_card.DownloadFolder, true);
+            CtlCardTests.Clear("/Settings/MapSD");
             _server.Stop();
             Card.Remove();
             File.Delete(_image);

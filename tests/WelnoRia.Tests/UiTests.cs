@@ -15,6 +15,7 @@ namespace WelnoRia.Tests
         private readonly string _dataDir = Path.Combine(Path.GetTempPath(), "coud" + Guid.NewGuid().ToString("N"));
         private readonly string _image = Path.Combine(Path.GetTempPath(), "card" + Guid.NewGuid().ToString("N") + ".img");
         private readonly CoudServer _server;
+        private static readonly string[] SauFolders = { "/Launcher", "/Settings/MapSD", "/Download", "/Temp" };
 
         public UiTests()
         {
@@ -22,10 +23,9 @@ namespace WelnoRia.Tests
             Directory.CreateDirectory(_dataDir);
             foreach (string file in Directory.GetFiles(LauncherHarness.BinDir + "CoudServerData"))
                 File.Copy(file, Path.Combine(_dataDir, Path.GetFileName(file)));
+            CtlCardTests.Clear(SauFolders);
             Directory.CreateDirectory(Sau + "/Launcher");
             File.Copy(LauncherHarness.BinDir + "VersionInfo.xml", Sau + "/Launcher/VersionInfo.xml", true);
-            foreach (string dir in new[] { "/Settings/MapSD", "/Download", "/Temp" })
-                if (Directory.Exists(Sau + dir)) Directory.Delete(Sau + dir, true);
             CtlCardTests.MakeCard(_image, "00012345");
             _server = new CoudServer(UiDomain.Port, _dataDir);
             _server.Start();
@@ -38,6 +38,7 @@ namespace WelnoRia.Tests
             File.Delete(_image);
             Directory.Delete(_dataDir, true);
             if (Directory.Exists("/:")) Directory.Delete("/:", true);
+            CtlCardTests.Clear(SauFolders);
         }
 
         private static DataGridView UpdateList()

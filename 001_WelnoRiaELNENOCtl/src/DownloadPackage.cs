@@ -475,9 +475,8 @@ namespace WelnoRia.ELNENO.Ctl {
         private static DownloadPackage PackageInfoImport(string strZipFile) {
             DownloadPackage pkgImport = null;
             XmlSerializer serializer = new XmlSerializer(typeof(DownloadPackage));
-            // Every "zip" in the path is replaced, not only the extension, so a folder or file
-            // name containing "zip" gives a different path.
-            string strPath = strZipFile.Replace("zip", "status");
+            // Only the extension is swapped for ".status", matching the name used on export.
+            string strPath = Path.ChangeExtension(strZipFile, ".status");
             // Returns null when no status file exists; callers treat null as "no saved state".
             if (File.Exists(strPath)) {
                 pkgImport = new DownloadPackage();

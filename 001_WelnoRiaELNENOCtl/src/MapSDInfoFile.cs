@@ -1026,6 +1026,10 @@ namespace WelnoRia.ELNENO.Ctl{
                             {
                                 _programVersionDL = new List<NmProgramVersion>();
                             }
+                            else
+                            {
+                                _programVersionDL.Clear();
+                            }
 
                             // モジュールと版数を取り出す
                             foreach (XmlNode tmp in dlNodelist)

@@ -1165,9 +1165,9 @@ namespace WelnoRia.ELNENO.Ctl
 				}
 			}
 
-			// The flag is true when restoration ran without error, including when no mismatch was
-			// found, and false when a step failed.
-			_isRestoreMapSDError = restorelFlg;
+			// The flag is false when restoration ran without error, including when no mismatch was
+			// found, and true when a step failed.
+			_isRestoreMapSDError = !restorelFlg;
 		}
 
 		/// <summary>

@@ -330,6 +330,10 @@ namespace WelnoRia.ELNENO.Srv {
                                 throw new NMException("R02010", NMException.ERRKIND.STATUS_QUIT, ioex);
                             }
 
+                            if (readed <= 0) {
+                                NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.MAP, string.Format(ERRMSG_DL_EXCEPTION, totalReadedBytes));
+                                throw new NMException("R02010", NMException.ERRKIND.STATUS_QUIT);
+                            }
                             writer.Write(readData, offset, readed);
                             totalReadedBytes += readed;
 

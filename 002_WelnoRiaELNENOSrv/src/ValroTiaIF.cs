@@ -854,6 +854,10 @@ namespace WelnoRia.ELNENO.Srv
                                 // nowRequestSize stays 0, so every read fills the buffer from its
                                 // start, and the write below uses the same offset.
                                 actualReadedSize = br.Read(readBuf, nowRequestSize, nowReadedSize);
+                                if (actualReadedSize == 0)
+                                {
+                                    throw new IOException("Response stream ended before ContentLength bytes were read.");
+                                }
                             }
                             catch (IOException ie)
                             {

@@ -61,16 +61,16 @@ namespace WelnoRia.ELNENO.Util
         private static log4net.ILog _logger;
 
         /// <summary>
-        /// Runs at most once per process in effect. If LogBaseDirectory already holds a non-empty
-        /// value, it returns before any logger is created, so _logger stays null and every WriteLog
-        /// call writes nothing. Any exception here is swallowed and also leaves _logger null.
+        /// Runs at most once per process in effect. If a logger already exists and LogBaseDirectory
+        /// holds a non-empty value, it returns without configuring again. Any exception here is
+        /// swallowed and leaves _logger null.
         /// </summary>
         public static void Initialize(string strLogFolder ) 
         {
             try
             {
                 string strLogBaseDirectory = System.Environment.GetEnvironmentVariable("LogBaseDirectory");
-                if (strLogBaseDirectory != null && 0 < strLogBaseDirectory.Length)
+                if (_logger != null && strLogBaseDirectory != null && 0 < strLogBaseDirectory.Length)
                 {
                     return;
                 }

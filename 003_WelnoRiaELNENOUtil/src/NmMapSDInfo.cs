@@ -278,10 +278,9 @@ namespace WelnoRia.ELNENO.Util
                         Set_MapUpdInfo(byMUIInfo);
                     }
                 }
-                // The return value adds only the device-record read, the three map-ID reads and
-                // the main MUI read. A failed GetSMD or backup read can still give 0 here even
-                // though no field was set.
-                return iRet + iMapInit + iMapAll + iMapDiff + iMainMuiInfo;
+                // The return value adds the status of every read, including GetSMD and the
+                // backup MUI read.
+                return iRet + iMapInit + iMapAll + iMapDiff + (int)nRet + iMainMuiInfo + iMainMuiInfoBackup;
             }
             catch (OutOfMemoryException exception) {
                 NMLOG.WriteLog( NMLOG.LOGTYPE.ERR, NMLOG.FUNCTYPE.COM_COM, "NmMapSDInfo:Initialize():例外発生", exception );
@@ -338,7 +337,7 @@ namespace WelnoRia.ELNENO.Util
                     }
 
                     //Cエディション時はチェックなし
-                    if ((_memberIDCode.Substring(0, 2) != "12") && (false == CheckInfoSum(byinfo)))
+                    if ((Conv_Byte(byinfo, IDCODE_OFFSET, IDCODE_SIZE, BCD_TYPE).Substring(0, 2) != "12") && (false == CheckInfoSum(byinfo)))
                     {
                         NMLOG.WriteLog(NMLOG.LOGTYPE.LOG_DBG, NMLOG.FUNCTYPE.COM_COM, "NmMapSDInfo:CheckMapSD2() Info SUM Check NG");
                         return false;

@@ -309,6 +309,13 @@ namespace WelnoRia.ELNENO.Util
         private const string STR_EXCEPTION_STRING = ":例外発生";
         private const string STR_CLASSNAME = "NmMapUpdate";
 
+        // 呼び出し元指定のコールバック
+        private MapUpdateCancelCallback _muCancel;
+        private MapUpdateProgerssCallbakFnk _muProgress;
+        // ネイティブ側へ渡したコールバックの参照保持
+        private static MapUpdateCancelCallback _cancelCallback;
+        private static MapUpdateProgerssCallbakFnk _progressCallback;
+
 
         /// <summary>
         /// 地図更新初期化
@@ -345,6 +352,8 @@ namespace WelnoRia.ELNENO.Util
 
                 // The status struct passed here is a fresh zeroed value, so nothing from an
                 // earlier session carries into the call.
+                _muCancel = muCancel;
+                _muProgress = muProgress;
                 uiRet = MapUpdateModule_InitSub(bIsErr, strMUMTmpDirPath, new T_MUM_UPDSTATUS());
                 NMLOG.WriteLog(NMLOG.LOGTYPE.INFO, NMLOG.FUNCTYPE.TS, STR_CLASSNAME + ":MapUpdateModule_Init() [MapUpdateModule_InitSub-->]RTN:{0}",
                                                                     uiRet.ToString());
@@ -411,10 +420,12 @@ namespace WelnoRia.ELNENO.Util
                                                                             strMUMTmpDirPath);
 
                 // キャンセル用・プログレス用コールバック
-                NmMapUpdate.MapUpdateCancelCallback cancelCallback = new NmMapUpdate.MapUpdateCancelCallback(MapUpdateCallBackCancel);
+                NmMapUpdate.MapUpdateCancelCallback cancelCallback = _muCancel ?? new NmMapUpdate.MapUpdateCancelCallback(MapUpdateCallBackCancel);
                 // These delegates are passed to native code as function pointers. The managed
-                // objects live only in this method's locals.
-                NmMapUpdate.MapUpdateProgerssCallbakFnk progressCallback = new NmMapUpdate.MapUpdateProgerssCallbakFnk(MapUpdateCallBackProgress);
+                // objects are also held in static fields so they stay alive for the native module.
+                NmMapUpdate.MapUpdateProgerssCallbakFnk progressCallback = _muProgress ?? new NmMapUpdate.MapUpdateProgerssCallbakFnk(MapUpdateCallBackProgress);
+                _cancelCallback = cancelCallback;
+                _progressCallback = progressCallback;
 
                 // The session is started through MUM.dll's MUM_Initialize. Map_Init in
                 // nmnative.dll is declared but is not called from this class. The return code is
@@ -548,14 +559,15 @@ namespace WelnoRia.ELNENO.Util
  
                 // 地図ファイル配置ルートフォルダフルパス
                 System.Byte[] sjisPreParaDirPath = System.Text.Encoding.GetEncoding("shift_jis").GetBytes(tnumPreParam.PreParaDirPath);
-                // The whole Shift_JIS encoding is copied into a 256-byte field, and no terminator
-                // is added. For example, a 20-byte path fills bytes 0–19 and byte 20 is still 0
-                // from initialisation. A path of 256 or more encoded bytes leaves no terminator.
+                // At most 256 bytes of the Shift_JIS encoding are copied into the 256-byte field,
+                // and no terminator is added. For example, a 20-byte path fills bytes 0–19 and
+                // byte 20 is still 0 from initialisation. A path of 256 or more encoded bytes
+                // leaves no terminator.
                 System.Runtime.InteropServices.Marshal.Copy(
                     sjisPreParaDirPath,
                     0,
                     (IntPtr)pPreParam.mapDirPath,
-                    sjisPreParaDirPath.Length);
+                    Math.Min(sjisPreParaDirPath.Length, 256));
                 
                 // 地図バージョン値
                 pPreParam.mapVersion = tnumPreParam.PreParaMapVersion;
@@ -582,7 +594,7 @@ namespace WelnoRia.ELNENO.Util
                     sjisUpdInfCicDirPath,
                     0,
                     (IntPtr)pPreParam.cicDirPath,
-                    sjisUpdInfCicDirPath.Length);
+                    Math.Min(sjisUpdInfCicDirPath.Length, 256));
 
                 // 更新データ配置フォルダフルパス
                 System.Byte[] sjisUpdInfUpdDataDirPath = System.Text.Encoding.GetEncoding("shift_jis").GetBytes(tnumPreParam.PreParaUpdDataInf[i].UpdInfUpdDataDirPath);
@@ -590,7 +602,7 @@ namespace WelnoRia.ELNENO.Util
                     sjisUpdInfUpdDataDirPath,
                     0,
                     (IntPtr)pPreParam.updDataDirPath,
-                    sjisUpdInfUpdDataDirPath.Length);
+                    Math.Min(sjisUpdInfUpdDataDirPath.Length, 256));
 
                 // ライセンスキー
                 System.Byte[] sjisUpdInfLicenceKey = System.Text.Encoding.GetEncoding("shift_jis").GetBytes(tnumPreParam.PreParaUpdDataInf[i].UpdInfLicenceKey);
@@ -680,7 +692,7 @@ namespace WelnoRia.ELNENO.Util
                             sjisUpdInfCicDirPath,
                             0,
                             (IntPtr)pmapUpdateIn.cicDirPath,
-                            sjisUpdInfCicDirPath.Length);
+                            Math.Min(sjisUpdInfCicDirPath.Length, 256));
 
                 // 更新データ配置フォルダフルパス
                 System.Byte[] sjisUpdInfUpdDataDirPath = System.Text.Encoding.GetEncoding("shift_jis").GetBytes(tnumUpdInf.UpdInfUpdDataDirPath);
@@ -688,7 +700,7 @@ namespace WelnoRia.ELNENO.Util
                     sjisUpdInfUpdDataDirPath,
                     0,
                     (IntPtr)pmapUpdateIn.updDataDirPath,
-                    sjisUpdInfUpdDataDirPath.Length);
+                    Math.Min(sjisUpdInfUpdDataDirPath.Length, 256));
 
                 // ライセンスキー
                 System.Byte[] sjisUpdInfLicenceKey = System.Text.Encoding.GetEncoding("shift_jis").GetBytes(tnumUpdInf.UpdInfLicenceKey);

@@ -79,7 +79,7 @@ namespace WelnoRia.ELNENO.Util
 
                 try
                 {
-                    using (FileStream fs = new System.IO.FileStream(ZipFileName, System.IO.FileMode.Open))
+                    using (FileStream fs = new System.IO.FileStream(ZipFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
                     {
                         // SHA256CryptoServiceProviderクラスまたはSHA256Managedでもよい  
                         SHA256Managed objSha256 = new SHA256Managed();
@@ -179,6 +179,7 @@ namespace WelnoRia.ELNENO.Util
                         UnzipScale.ToString(),
                         UnZipFolder);
                     // 解凍進捗イベント通知
+                    if (ExtractProgressEvent != null)
                     ExtractProgressEvent(this,
                         new ExtractProgressArgs(
                             EXTRACT_PROCESS_TYPE.START,
@@ -205,6 +206,7 @@ namespace WelnoRia.ELNENO.Util
                 ulong ulPosition = _ulNowSize + (ulong)e.BytesTransferred;
 
                 // 解凍進捗イベント通知
+                if (ExtractProgressEvent != null)
                 ExtractProgressEvent(this,
                      new ExtractProgressArgs(
                         EXTRACT_PROCESS_TYPE.PROCESSING,
@@ -228,6 +230,7 @@ namespace WelnoRia.ELNENO.Util
                     // The END event reports _ulSize as both the total and the position, so
                     // listeners see exactly 100% no matter what the per-entry byte counts added up
                     // to.
+                    if (ExtractProgressEvent != null)
                     ExtractProgressEvent(this,
                         new ExtractProgressArgs(
                             EXTRACT_PROCESS_TYPE.END,
@@ -318,6 +321,8 @@ namespace WelnoRia.ELNENO.Util
                     // The handler has to be attached before ExtractAll is called, or no progress
                     // events are raised.
                     zip.ExtractProgress += new EventHandler<Ionic.Zip.ExtractProgressEventArgs>(zip_ExtractProgress);
+                    _ulSize = 0;
+                    _ulNowSize = 0;
 
                     foreach (Ionic.Zip.ZipEntry ent in zip.Entries)
                     {
@@ -408,6 +413,7 @@ namespace WelnoRia.ELNENO.Util
                 // zipファイルの展開サイズを合計する
                 using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(ZipFileName, options))
                 {
+                    _ulSize = 0;
                     foreach (Ionic.Zip.ZipEntry ent in zip.Entries)
                     {
                         _ulSize += (ulong)ent.UncompressedSize;
@@ -462,7 +468,7 @@ namespace WelnoRia.ELNENO.Util
             try
             {
                 // zipファイル読込
-                Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(ZipFileName);
+                using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(ZipFileName))
 
                 foreach (Ionic.Zip.ZipEntry ent in zip)
                 {

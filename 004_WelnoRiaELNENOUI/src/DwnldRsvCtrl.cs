@@ -782,11 +782,13 @@ namespace WelnoRia.ELNENO.UI
                     img.Dispose();
                 }
                 // 時刻
-                var font = new System.Drawing.Font("MS UI Gothic", 9f);
-                var brsh = SystemBrushes.FromSystemColor(SystemColors.ControlText);
-                // Every slot's time is drawn whether or not it is enabled, for example "9:30" or
-                // "13:00".
-                e.Graphics.DrawString(info.Date_time.ToString("H:mm"), font, brsh, info.Coord.X + 2, info.Coord.Y + 2);
+                using (var font = new System.Drawing.Font("MS UI Gothic", 9f))
+                {
+                    var brsh = SystemBrushes.FromSystemColor(SystemColors.ControlText);
+                    // Every slot's time is drawn whether or not it is enabled, for example "9:30" or
+                    // "13:00".
+                    e.Graphics.DrawString(info.Date_time.ToString("H:mm"), font, brsh, info.Coord.X + 2, info.Coord.Y + 2);
+                }
             }
         }
 

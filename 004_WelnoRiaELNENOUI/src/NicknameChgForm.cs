@@ -111,7 +111,8 @@ namespace WelnoRia.ELNENO.UI
 
 			NmuiCtlAcesr.ChangeSdNickname(_strPid, Txt_NewNickname.Text);
 			
-			// No DialogResult is set on this path, so ShowDialog returns Cancel here as well.
+			// DialogResult is set to OK on this path, so ShowDialog returns OK.
+			this.DialogResult = DialogResult.OK;
 			this.Close();
 		}
 

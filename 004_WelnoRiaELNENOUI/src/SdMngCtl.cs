@@ -290,6 +290,8 @@ namespace WelnoRia.ELNENO.UI
             Lbl_SdDiffMapVer.Text = string.Empty;
 			Lbl_SdMapVerTitle.Text = string.Empty;
 			Lbl_SdMapVer.Text = string.Empty;
+			Lbl_SdDateMapVerTitle.Text = string.Empty;
+			Lbl_SdDateMapVer.Text = string.Empty;
         }
         #endregion
 

@@ -311,12 +311,13 @@ namespace WelnoRia.ELNENO.Ctl
                     }
                     break;
             }
-            // The status file and, for maps, the licence file must sit beside the package. Their
-            // names are made by replacing "zip" in the path, and a missing one makes the package
-            // incomplete even when the data checks pass.
-            if (!File.Exists(strFile.Replace("zip", "status")))
+            // The status file and, for maps, the licence file must sit beside the package. The
+            // status file swaps the package's extension for ".status", the licence file's name is
+            // made by replacing "zip" in the path, and a missing one makes the package incomplete
+            // even when the data checks pass.
+            if (!File.Exists(Path.ChangeExtension(strFile, ".status")))
             {
-                NMLOG.WriteLog(NMLOG.LOGTYPE.WARN, NMLOG.FUNCTYPE.FUNCTION, "ステータスファイル登録無し。ファイル名：[{0}]", strFile.Replace("zip", "status"));
+                NMLOG.WriteLog(NMLOG.LOGTYPE.WARN, NMLOG.FUNCTYPE.FUNCTION, "ステータスファイル登録無し。ファイル名：[{0}]", Path.ChangeExtension(strFile, ".status"));
                 isRet = false;
             }
             
@@ -363,7 +364,7 @@ namespace WelnoRia.ELNENO.Ctl
                     isRet = false;
                 }
             }
-            if (!File.Exists(strFile.Replace("zip", "status")))
+            if (!File.Exists(Path.ChangeExtension(strFile, ".status")))
             {
                 isRet = false;
             }
@@ -1411,7 +1412,7 @@ namespace WelnoRia.ELNENO.Ctl
                 if (File.Exists(Path.Combine(strPath, pkg.PackageName)))
                 {
                     FolderMng.GetInstance().DeleteFile(strPath, pkg.PackageName);
-                    FolderMng.GetInstance().DeleteFile(strPath, pkg.PackageName.Replace("zip", "status"));
+                    FolderMng.GetInstance().DeleteFile(strPath, Path.ChangeExtension(pkg.PackageName, ".status"));
                 }
             }
             else
@@ -1419,7 +1420,7 @@ namespace WelnoRia.ELNENO.Ctl
                 if (!IsResumePackage(pkg, strPath))
                 {
                     FolderMng.GetInstance().DeleteFile(strPath, pkg.PackageName);
-                    FolderMng.GetInstance().DeleteFile(strPath, pkg.PackageName.Replace("zip", "status"));
+                    FolderMng.GetInstance().DeleteFile(strPath, Path.ChangeExtension(pkg.PackageName, ".status"));
                     pkg.PkgBreakSize = 0;
                 }
             }

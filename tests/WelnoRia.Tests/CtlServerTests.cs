@@ -112,6 +112,17 @@ namespace WelnoRia.Tests
         }
 
         [Fact]
+        public void E7_DownloadIntoAFolderWhosePathHoldsZipIsListedAsDownloaded()
+        {
+            _card.DownloadFolder = Path.Combine(_dataDir, "zip", "AB1234CD00012345");
+            Assign(DownloadItem.DL_type.PROGRAM);
+            _card.DownLoadMngInstance.Download(Worker(), new DoWorkEventArgs(null));
+
+            DownloadItem listed = Assign(DownloadItem.DL_type.PROGRAM);
+            Assert.Equal(DownloadPackage.Download_Status.DL_FINISH, listed.PkgCollection.Single().DownloadStatus);
+        }
+
+        [Fact]
         public void E7_MapDownloadStopsAtTheRefusedLicence()
         {
             Assign(DownloadItem.DL_type.MAP);

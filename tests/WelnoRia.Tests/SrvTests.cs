@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
 using WelnoRia.ELNENO.Srv;
 using WelnoRia.ELNENO.Util;
 using WelnoRia.Stubs;
@@ -87,6 +91,40 @@ namespace WelnoRia.Tests
             srv.DownloadProgramPackage("prog0200.zip", file, 100000, _package.Length - 1);
 
             Assert.Equal(_package, File.ReadAllBytes(file));
+        }
+
+        [Fact]
+        public void DownloadThatTheServerCutsShortEndsInItsErrorCode()
+        {
+            ValroTiaIF srv = new ValroTiaIF();
+            srv.GetUpdateInfo(Request(new NmProgramVersion("10", "101")), string.Empty, string.Empty);
+            _server.Stop();
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 18081);
+            listener.Start();
+            Task.Run(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                using (StreamReader request = new StreamReader(client.GetStream()))
+                {
+                    while (request.ReadLine().Length > 0) { }
+                    byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nX-Status: OK\r\nX-App-Res: OK\r\nContent-Length: 1000\r\nConnection: close\r\n\r\n");
+                    client.GetStream().Write(head, 0, head.Length);
+                    client.GetStream().Write(_package, 0, 10);
+                }
+            });
+            string file = Path.Combine(_dataDir, "download.zip");
+            try
+            {
+                Task<NMException> download = Task.Run(() => Assert.Throws<NMException>(() => srv.DownloadProgramPackage("prog0200.zip", file, 0, 0)));
+
+                Assert.True(download.Wait(30000));
+                Assert.StartsWith("R02010", download.Result.ErrCode);
+                Assert.Equal(10, new FileInfo(file).Length);
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         [Fact]

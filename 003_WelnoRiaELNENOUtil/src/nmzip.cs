@@ -67,14 +67,14 @@ namespace WelnoRia.ELNENO.Util
                     NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                         STR_CLASSNAME + ":Sha256HashValzipファイルが設定されていません。");
                     throw new NMException(
-                        (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
+                        NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
                 }
                 if (!File.Exists(ZipFileName))
                 {
                     NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                         STR_CLASSNAME + ":Sha256HashValzipファイルが存在しません。");
                     throw new NMException(
-                        (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
+                        NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
                 }
 
                 try
@@ -94,14 +94,14 @@ namespace WelnoRia.ELNENO.Util
                     // Running out of memory is reported as the limit-over error, not the general
                     // system error.
                     throw new NMException(
-                        (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_LIMITOVER_ERR, e);
+                        NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_LIMITOVER_ERR, e);
                 }
                 catch (IOException e)
                 {
                     // Any IOException while hashing is reported as file-not-found, even if the
                     // file exists.
                     throw new NMException(
-                        (NMException.ERRKIND)NMException.ERRKIND.NM_ERR_NG_FILE_NOT_FOUND, e);
+                        NMException.ERRKIND.NM_ERR_NG_FILE_NOT_FOUND, e);
                 }
                 catch (NMException e)
                 {
@@ -116,7 +116,7 @@ namespace WelnoRia.ELNENO.Util
                     NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                         STR_CLASSNAME + ":Sha256HashVal" + STR_EXCEPTION_STRING, e);
                     throw new NMException(
-                        (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR, e);
+                        NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR, e);
                 }
             }
         }
@@ -184,7 +184,7 @@ namespace WelnoRia.ELNENO.Util
                         new ExtractProgressArgs(
                             EXTRACT_PROCESS_TYPE.START,
                             _ulSize,
-                            (ulong)0,
+                            0,
                             "",
                             0,
                             0)
@@ -211,10 +211,10 @@ namespace WelnoRia.ELNENO.Util
                      new ExtractProgressArgs(
                         EXTRACT_PROCESS_TYPE.PROCESSING,
                         _ulSize,
-                        (ulong)ulPosition,
+                        ulPosition,
                         e.CurrentEntry.FileName,
-                        (long)e.TotalBytesToTransfer,
-                        (long)e.BytesTransferred)
+                        e.TotalBytesToTransfer,
+                        e.BytesTransferred)
                      );
 
             }
@@ -279,7 +279,7 @@ namespace WelnoRia.ELNENO.Util
                 NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                     STR_CLASSNAME + ":ExtractAll()zipファイルが設定されていません。");
                 throw new NMException(
-                    (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
+                    NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
             }
             //解凍先フォルダ名がセットされていない場合
             if (1 > UnZipFolder.Length)
@@ -287,7 +287,7 @@ namespace WelnoRia.ELNENO.Util
                 NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                  STR_CLASSNAME + ":ExtractAll()解凍先フォルダが設定されていません。");
                 throw new NMException(
-                    (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
+                    NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
             }
             //zipファイルが存在しない場合
             if (!File.Exists(ZipFileName))
@@ -295,7 +295,7 @@ namespace WelnoRia.ELNENO.Util
                 NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                  STR_CLASSNAME + ":ExtractAll()zipファイルが存在しません。");
                 throw new NMException(
-                    (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
+                    NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
             }
             //解凍先フォルダ名が存在しない場合
             if (!Directory.Exists(UnZipFolder))
@@ -303,7 +303,7 @@ namespace WelnoRia.ELNENO.Util
                 NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                  STR_CLASSNAME + ":ExtractAll()解凍先フォルダが存在しません。");
                 throw new NMException(
-                    (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
+                    NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
             }
 
             try
@@ -340,7 +340,7 @@ namespace WelnoRia.ELNENO.Util
             catch (OutOfMemoryException e)
             {
                 throw new NMException(
-                    (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_LIMITOVER_ERR, e);
+                    NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_LIMITOVER_ERR, e);
             }
             catch (IOException e)
             {
@@ -350,12 +350,12 @@ namespace WelnoRia.ELNENO.Util
                 if (2147942419u == hrret)
                 {
                     throw new NMException(
-                        (NMException.ERRKIND) NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ADDDIR_ERR, e);
+                        NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ADDDIR_ERR, e);
                 }
                 else
                 {
                     throw new NMException(
-                       (NMException.ERRKIND)NMException.ERRKIND.NM_ERR_NG_FILE_NOT_FOUND, e);
+                       NMException.ERRKIND.NM_ERR_NG_FILE_NOT_FOUND, e);
                 }
 
             }
@@ -368,7 +368,7 @@ namespace WelnoRia.ELNENO.Util
                 NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                 STR_CLASSNAME + ":ExtractAll()" + STR_EXCEPTION_STRING, e);
                 throw new NMException(
-                        (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR, e);
+                        NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR, e);
             }
 
 
@@ -393,7 +393,7 @@ namespace WelnoRia.ELNENO.Util
                 NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                  STR_CLASSNAME + ":GetUnZipSize()zipファイルが設定されていません。");
                 throw new NMException(
-                    (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
+                    NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
             }
             //zipファイルが存在しない場合
             if (!File.Exists(ZipFileName))
@@ -401,7 +401,7 @@ namespace WelnoRia.ELNENO.Util
                 NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                  STR_CLASSNAME + ":GetUnZipSize()zipファイルが存在しません。");
                 throw new NMException(
-                    (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
+                    NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR);
             }
 
             try
@@ -427,13 +427,13 @@ namespace WelnoRia.ELNENO.Util
             catch (OutOfMemoryException e)
             {
                 throw new NMException(
-                    (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_LIMITOVER_ERR, e);
+                    NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_LIMITOVER_ERR, e);
             }
 
             catch (IOException e)
             {
                 throw new NMException(
-                    (NMException.ERRKIND)NMException.ERRKIND.NM_ERR_NG_FILE_NOT_FOUND, e);
+                    NMException.ERRKIND.NM_ERR_NG_FILE_NOT_FOUND, e);
             }
 
             catch (NMException e)
@@ -446,7 +446,7 @@ namespace WelnoRia.ELNENO.Util
                 NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                 STR_CLASSNAME + ":GetUnZipSize()" + STR_EXCEPTION_STRING, e);
                 throw new NMException(
-                        (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR, e);
+                        NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR, e);
             }
         }
 
@@ -495,13 +495,13 @@ namespace WelnoRia.ELNENO.Util
             catch (OutOfMemoryException e)
             {
                 throw new NMException(
-                    (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_LIMITOVER_ERR, e);
+                    NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_LIMITOVER_ERR, e);
             }
 
             catch (IOException e)
             {
                 throw new NMException(
-                    (NMException.ERRKIND)NMException.ERRKIND.NM_ERR_NG_FILE_NOT_FOUND, e);
+                    NMException.ERRKIND.NM_ERR_NG_FILE_NOT_FOUND, e);
             }
 
             catch (NMException e)
@@ -514,7 +514,7 @@ namespace WelnoRia.ELNENO.Util
                 NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                 STR_CLASSNAME + ":GetMapUnZipSize()" + STR_EXCEPTION_STRING, e);
                 throw new NMException(
-                        (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR, e);
+                        NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR, e);
             }
         }
 
@@ -607,7 +607,7 @@ namespace WelnoRia.ELNENO.Util
                 NMLOG.WriteLog(NMLOG.LOGTYPE.ERROR, NMLOG.FUNCTYPE.UTIL,
                 STR_CLASSNAME + ":GetItemSize()" + STR_EXCEPTION_STRING, e);
                 throw new NMException(
-                        (NMException.ERRKIND)NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR, e);
+                        NMException.ERRKIND.ADMIN_NMTOOL_USER_SYSTEM_ERR, e);
             }
         }
 

@@ -655,7 +655,7 @@ namespace WelnoRia.ELNENO.Ctl
 
 			// PID is model number followed by serial number, for example "AB" + "1234" gives
 			// "AB1234". The same rule is used in IsMapSdExists.
-			mapSDInfoFile.Pid = (string)mapSDInfoFile.ModelNo + (string)mapSDInfoFile.SerialNo;
+			mapSDInfoFile.Pid = mapSDInfoFile.ModelNo + mapSDInfoFile.SerialNo;
 			if (IsExists(mapSDInfoFile.Pid))
 			{
 				NMLOG.WriteLog(NMLOG.LOGTYPE.STANDARD, NMLOG.FUNCTYPE.FUNC_ONLY, "地図SD登録済み更新");
@@ -714,7 +714,7 @@ namespace WelnoRia.ELNENO.Ctl
 				mapSDInfoFile.EndStatus = ((uint)MapSD_Status.MAPSD_REG_FINISH).ToString();
 
 				//地図SD情報ファイルパス+ファイル名を生成
-				string fileName = string.Format("{0}_{1}.xml", (string)mapSDInfoFile.Pid, (string)mapSDInfoFile.NickName);
+				string fileName = string.Format("{0}_{1}.xml", mapSDInfoFile.Pid, mapSDInfoFile.NickName);
 				mapSDInfoFile.FilePath = System.IO.Path.Combine(_mapSDFolder, fileName);
 
 				NMLOG.WriteLog(NMLOG.LOGTYPE.STANDARD, NMLOG.FUNCTYPE.FUNC_ONLY, "地図SD情報ファイル：[{0}]", mapSDInfoFile.FilePath);
@@ -724,8 +724,8 @@ namespace WelnoRia.ELNENO.Ctl
 
 				//リストへ格納
 				mapSDListInfo = new MapSDListInfo();
-				mapSDListInfo.Pid = (string)mapSDInfoFile.Pid;
-				mapSDListInfo.NickName = (string)mapSDInfoFile.NickName;
+				mapSDListInfo.Pid = mapSDInfoFile.Pid;
+				mapSDListInfo.NickName = mapSDInfoFile.NickName;
 				mapSDListInfo.DriveLetter = string.Format("({0}:)", cDrive[0].ToString());
 				_listMapSD.Add(mapSDListInfo);
 

@@ -239,9 +239,9 @@ namespace WelnoRia.ELNENO.Util
                 int iMainMuiInfoBackup = cNative.GetSector(cDriveID, SD_READ_PART, MUI_SEC_BACK_OFFSET, 0, MUI_SIZE, byMUIInfoBackup);
 
                 // Every read must return 0 before any field is filled. Otherwise the properties
-                // keep the empty strings set by the constructor. nRet is cast to long so a uint
-                // status can be added to the int results.
-                if (0 == iRet + iMapInit + iMapAll + iMapDiff + (long)nRet + iMainMuiInfo + iMainMuiInfoBackup) {
+                // keep the empty strings set by the constructor. nRet is a uint, so the sum is
+                // taken as a long.
+                if (0 == iRet + iMapInit + iMapAll + iMapDiff + nRet + iMainMuiInfo + iMainMuiInfoBackup) {
                     Set_MachineInfo(byinfo);
                     Set_ProgramVersion(byinfo);
                     Set_MapInitId(byMapInit);

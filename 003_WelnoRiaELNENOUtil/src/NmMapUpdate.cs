@@ -629,7 +629,7 @@ namespace WelnoRia.ELNENO.Util
 
                 // The native out value is stored only on success. On failure, UpdInfResult keeps
                 // whatever the caller had there before.
-                if (uiRet == (uint)0)
+                if (uiRet == 0)
                 {
                     // Map_Pre()のout値を保存
                     tnumPreParam.PreParaUpdDataInf[i].UpdInfResult = result;
@@ -883,7 +883,7 @@ namespace WelnoRia.ELNENO.Util
                                                                     uiRet.ToString());
 
                 // 地図更新情報取得成功時のみ
-                if (uiRet == (uint)0)
+                if (uiRet == 0)
                 {
                     // 更新状態
                     tnumUpdStatus.UpdStatus = tmumupdstatus.status;
@@ -1088,7 +1088,7 @@ namespace WelnoRia.ELNENO.Util
                 // ReadSMD writes directly into the stack local. The copy into the out parameter
                 // happens even on failure, just before the throw.
                 uiRet = ReadSMD(cDriveID, &pSmd, uKeyNo);
-                stSmd = (PSEC_SMD)pSmd;
+                stSmd = pSmd;
 
                 NMLOG.WriteLog(NMLOG.LOGTYPE.INFO, NMLOG.FUNCTYPE.TS, STR_CLASSNAME + ":MapUpdateModule_GetSMDSub() [ReadSMD-->]RTN:{0}",
                                                                     uiRet.ToString());

@@ -665,9 +665,9 @@ namespace WelnoRia.ELNENO.Util
 					UInt32	uiKind	= BitConverter.ToUInt32( byInfo , 4*4 );
 					UInt32	uiUpdate	= BitConverter.ToUInt32( byInfo , 8*4 );
 
-					htItems["Type"]		= (uint)uiType;
-					htItems["Kind"]		= (uint)uiKind;
-					htItems["Update"]	= (uint)uiUpdate;
+					htItems["Type"]		= uiType;
+					htItems["Kind"]		= uiKind;
+					htItems["Update"]	= uiUpdate;
 				}else{
 					// This plain Exception is caught below and rethrown as NMException UNEXPECTED,
 					// so callers only ever see NMException.

@@ -259,7 +259,7 @@ namespace WelnoRia.ELNENO.UI
             // The factors 1.4 and 2.5 together scale the size by 3.5, and the result is floored.
             // For example, 3 GiB (3221225472) gives 430.08 s, then 7.168, then 17.92, so the
             // result is 17 minutes.
-            ulong min = (ulong)Math.Floor((dwnldSize * 1.4) / (double)10485760 / 60 * 2.5);// ダウンロードサイズ*1.4/10MBps(80Mbps)/60*2.5
+            ulong min = (ulong)Math.Floor((dwnldSize * 1.4) / 10485760 / 60 * 2.5);// ダウンロードサイズ*1.4/10MBps(80Mbps)/60*2.5
 
             return min;
         }

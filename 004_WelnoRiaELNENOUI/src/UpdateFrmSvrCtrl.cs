@@ -1380,10 +1380,9 @@ namespace WelnoRia.ELNENO.UI
 
 
                     //--- 市街地図更新の確認ダイアログを表示 ---
-                    object remainingNum = (object)license.RemainingNum();
-                    string dmsg = string.Format(Resources.MSGQ408, remainingNum);
+                    string dmsg = string.Format(Resources.MSGQ408, license.RemainingNum());
 
-                    if(System.Windows.Forms.DialogResult.OK == NmuiUtil.Question((IWin32Window)this, dmsg)){
+                    if(System.Windows.Forms.DialogResult.OK == NmuiUtil.Question(this, dmsg)){
                         ret = true;
                         NMLOG.WriteLog(NMLOG.LOGTYPE.NORMAL, NMLOG.FUNCTYPE.EVENT, "[画面:市街地図更新確認][ボタン押下:OK]");
                     }

@@ -769,24 +769,21 @@ namespace WelnoRia.ELNENO.Util
         /// <param name="byinfo">          地図初期化済みID情報 </param>
         /// <returns>true：OK  false：NG</returns>
         private bool CheckMapinitid(byte[] byinfo){
-            bool bol = CheckMapid(byinfo, MAPINITID_STRING);
-            return bol;
+            return CheckMapid(byinfo, MAPINITID_STRING);
         }
 
         /// <summary>【全更新地図IDのチェック】</summary>
         /// <param name="byinfo">          全更新地図ID情報 </param>
         /// <returns>true：OK  false：NG</returns>
         private bool CheckMapallupdateid(byte[] byinfo){
-            bool bol = CheckMapid(byinfo, MAPALL_STRING);
-            return bol;
+            return CheckMapid(byinfo, MAPALL_STRING);
         }
 
         /// <summary>【配信更新地図IDのチェック】</summary>
         /// <param name="byinfo">          配信更新地図ID情報 </param>
         /// <returns>true：OK  false：NG</returns>
         private bool CheckMapdiffupdateid(byte[] byinfo){
-            bool bol = CheckMapid(byinfo, MAPDIFF_STRING);
-            return bol;
+            return CheckMapid(byinfo, MAPDIFF_STRING);
         }
 
         /// <summary>【地図MUI情報のSUMのチェック】</summary>

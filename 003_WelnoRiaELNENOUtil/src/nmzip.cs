@@ -334,8 +334,7 @@ namespace WelnoRia.ELNENO.Util
                     // a partial figure.
                     zip.ExtractAll(UnZipFolder, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
                 }
-                ulong ret = _ulSize;
-                return ret;
+                return _ulSize;
             }
             catch (OutOfMemoryException e)
             {
@@ -420,8 +419,7 @@ namespace WelnoRia.ELNENO.Util
                     }
                 }
 
-                ulong ret = _ulSize;
-                return ret;
+                return _ulSize;
             }
 
             catch (OutOfMemoryException e)

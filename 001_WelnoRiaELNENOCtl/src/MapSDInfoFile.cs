@@ -776,14 +776,14 @@ namespace WelnoRia.ELNENO.Ctl{
             XmlElement root = doc.CreateElement("ELNENO");
             doc.AppendChild(root);
 
-            // reu属性を追加
-            XmlAttribute atnreu = doc.CreateAttribute("elnenoVersion");
+            // elnenoVersion属性を追加
+            XmlAttribute attVersion = doc.CreateAttribute("elnenoVersion");
             // The format version stamped here is what UPDATE compares against. Raising ELNENO_VERSION
             // makes every older file be rebuilt on its next update.
-            root.Attributes.Append(atnreu).Value = ELNENO_VERSION;
+            root.Attributes.Append(attVersion).Value = ELNENO_VERSION;
 
             //地図SD情報要素を作成　属性を追加
-            XmlNode maenode = doc.CreateNode(XmlNodeType.Element, "MAPSD", "");
+            XmlNode mapsdnode = doc.CreateNode(XmlNodeType.Element, "MAPSD", "");
             XmlNode naviinfonode;
             XmlNode freespnode;
             XmlNode endstatenode;
@@ -792,12 +792,12 @@ namespace WelnoRia.ELNENO.Ctl{
             XmlNode saveinfonode;
 
             XmlAttribute attNode = doc.CreateAttribute("pid");
-            maenode.Attributes.Append(attNode);
+            mapsdnode.Attributes.Append(attNode);
             attNode = doc.CreateAttribute("nickName");
-            maenode.Attributes.Append(attNode);
+            mapsdnode.Attributes.Append(attNode);
             attNode = doc.CreateAttribute("idcode");
-            maenode.Attributes.Append(attNode);
-            root.AppendChild(maenode);
+            mapsdnode.Attributes.Append(attNode);
+            root.AppendChild(mapsdnode);
 
             //ナビ情報要素を作成　
             naviinfonode = doc.CreateNode(XmlNodeType.Element, "NAVIINFO", "");
@@ -812,14 +812,14 @@ namespace WelnoRia.ELNENO.Ctl{
             //Ｃ３切替情報要素を作成
             saveinfonode = doc.CreateNode(XmlNodeType.Element, "SAVEINFO", "");
 
-            maenode.AppendChild(naviinfonode);
-            maenode.AppendChild(freespnode);
-            maenode.AppendChild(endstatenode);
-            maenode.AppendChild(softnode);
-            maenode.AppendChild(dlnode);
+            mapsdnode.AppendChild(naviinfonode);
+            mapsdnode.AppendChild(freespnode);
+            mapsdnode.AppendChild(endstatenode);
+            mapsdnode.AppendChild(softnode);
+            mapsdnode.AppendChild(dlnode);
             // The child order fixes the document layout only. Lookups go by path, so the order
             // does not affect reading.
-            maenode.AppendChild(saveinfonode);
+            mapsdnode.AppendChild(saveinfonode);
 
             //機器情報系
             //機種番号要素を作成

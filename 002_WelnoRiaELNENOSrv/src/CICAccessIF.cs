@@ -379,35 +379,35 @@ namespace WelnoRia.ELNENO.Srv {
         private String DownloadPackageWebExceptionDetailCode(WebException we) {
             HttpWebResponse hwr = (HttpWebResponse)we.Response;
 			string strCode	= string.Empty;
-            string kaigi = "R02005";
+            string detailCode = "R02005";
             if (null != hwr) {
                 ValroTiaBase.WriteLogMsg(hwr);
                 strCode = ((int)hwr.StatusCode).ToString();
             }
 
             if (we.Status == WebExceptionStatus.Timeout) {
-                kaigi = "R02001";
+                detailCode = "R02001";
             }
             else if (we.Status == WebExceptionStatus.NameResolutionFailure) {
-                kaigi = "R02002";
+                detailCode = "R02002";
             }
             else if (we.Status == WebExceptionStatus.ProtocolError) {
-                kaigi = "R02004";
+                detailCode = "R02004";
 
                 if (null != hwr) {
                     System.Net.HttpStatusCode stat = hwr.StatusCode;
                     if (stat == System.Net.HttpStatusCode.ProxyAuthenticationRequired) {
-                        kaigi = "R02003";
+                        detailCode = "R02003";
                     }
 				}
             }
 
 			if (string.Empty != strCode) {
-				kaigi = kaigi + "-" + strCode;
+				detailCode = detailCode + "-" + strCode;
 			}
-			if (string.Empty != _MapDlUrl) { kaigi += SrvURLKeyWord(_MapDlUrl); }
+			if (string.Empty != _MapDlUrl) { detailCode += SrvURLKeyWord(_MapDlUrl); }
 
-            return kaigi;
+            return detailCode;
         }//DownloadPackageWebExceptionDetailCode(
 
 

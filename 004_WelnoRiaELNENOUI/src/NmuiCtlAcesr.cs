@@ -1198,21 +1198,21 @@ namespace WelnoRia.ELNENO.UI    //WelnoRia.ELNENO.UI
 
                 if (now < start)
                 {   //ダウンロード開始前
-                    int itnervalMs = 0;
+                    int intervalMs = 0;
                     // The cast of TotalMilliseconds to int holds spans up to int.MaxValue
                     // milliseconds, about 24.8 days. For example, 24 days is 2,073,600,000 ms.
                     TimeSpan span = TimeSpan.FromTicks(start.Ticks - now.Ticks);
-                    itnervalMs = (int)span.TotalMilliseconds;
+                    intervalMs = (int)span.TotalMilliseconds;
 
                     NMLOG.WriteLog(NMLOG.LOGTYPE.INFO, NMLOG.FUNCTYPE.MUI,
                             "[ダウンロード予約/ダウンロード開始まで {0}ms({1}日{2}時間{3}分{4}秒)]", 
-                            itnervalMs.ToString(),
-                            TimeSpan.FromMilliseconds(itnervalMs).Days.ToString(),
-                            TimeSpan.FromMilliseconds(itnervalMs).Hours.ToString(),
-                            TimeSpan.FromMilliseconds(itnervalMs).Minutes.ToString(),
-                            TimeSpan.FromMilliseconds(itnervalMs).Seconds.ToString() );
+                            intervalMs.ToString(),
+                            TimeSpan.FromMilliseconds(intervalMs).Days.ToString(),
+                            TimeSpan.FromMilliseconds(intervalMs).Hours.ToString(),
+                            TimeSpan.FromMilliseconds(intervalMs).Minutes.ToString(),
+                            TimeSpan.FromMilliseconds(intervalMs).Seconds.ToString() );
 
-                    return itnervalMs;
+                    return intervalMs;
                 }
             }
 
